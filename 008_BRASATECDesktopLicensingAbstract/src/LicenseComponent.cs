@@ -1,0 +1,10 @@
+namespace BRASATEC.Desktop.Licensing.Abstractions
+{
+    public enum LicenseComponent
+    {
+        General,
+        Attributes,
+        Levels,
+        Respondents
+    }
+}

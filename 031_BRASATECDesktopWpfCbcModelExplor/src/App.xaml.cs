@@ -1,0 +1,6 @@
+namespace BRASATEC.Desktop.Wpf.Cbc.ModelExplorer.App;
+
+
+public partial class App : System.Windows.Application
+{
+}
