@@ -22,7 +22,7 @@ public class CsvFileIndividualUtilitiesProvider :
     private readonly int _utilityCount;
     private readonly int _recordLength;
 
-    public CsvFileIndividualUtilitiesProvider(string strFile, CultureInfo locale, CancellationToken cancellationToken)
+    public CsvFileIndividualUtilitiesProvider(string strFile, CultureInfo locale, CancellationToken cancellationToken = default)
     {
         try
         {
@@ -122,7 +122,7 @@ public class CsvFileIndividualUtilitiesProvider :
         RespondentCount = _offsets.Count,
     });
 
-    public Task<UtilityRecord> GetUtilitiesAsync(string id, CancellationToken cancellationToken)
+    public Task<UtilityRecord> GetUtilitiesAsync(string id, CancellationToken cancellationToken = default)
     {
         var utilityRecord = new UtilityRecord
         {

@@ -8,6 +8,8 @@ namespace BRASATEC.Files.Conjoint.LegacyAttributeFile.Abstractions
         /// Being the first member, Random is the default for any unassigned value.
         /// </summary>
         Random,
-        Fixed
+        Fixed,
+        ChoiceTask = Random,
+        FixedTask = Fixed
     }
 }

@@ -253,6 +253,7 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 							// concepts a response of 4 sets Responses[3] = 1.
 							task.Concepts = MatrixExtensions.AllocateMatrix<double>(numconcepts + 1, _numAttributes);
 							task.Responses = new double[numconcepts + 1];
+							task.NoneConceptIndex = numconcepts;
 							break;
 					}
 

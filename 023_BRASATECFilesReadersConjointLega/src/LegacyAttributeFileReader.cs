@@ -76,6 +76,7 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
             for (var currentLine = 0; currentLine < fileLines.Length; currentLine++)
             {
                 var lineText = fileLines[currentLine].Trim();
+                if (lineText.StartsWith("/@") || lineText.StartsWith("/$") || lineText.StartsWith("/*")) FlushLastLevel();
                 if (lineText.StartsWith("/@") == true)
                 {
                     ContainsAttributeInfoSection = true;
@@ -282,25 +283,33 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                 }
             }
             // Take care of any levels at the end of the file
-            if (descriptionSection == true && string.IsNullOrWhiteSpace(multiLine.ToString()) == false)
+            FlushLastLevel();
+
+            // A level label still pending when the description section ends, at a section marker or
+            // at the end of the file.
+            void FlushLastLevel()
             {
-                if (attributeLevelCounter >= _attributeTable.Count) _attributeTable.Add(new Attribute(string.Format("Attribute{0}", attributeLevelCounter + 1)));
-                var levelLabel = multiLine.ToString().Replace("\r", "").Replace("\n", " ").Trim();
-                if (levelLabel.StartsWith("/+") == true)
+                if (descriptionSection == true && string.IsNullOrWhiteSpace(multiLine.ToString()) == false)
                 {
-                    levelLabel = levelLabel.Remove(0, 2);
-                    _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Ascending;
+                    if (attributeLevelCounter >= _attributeTable.Count) _attributeTable.Add(new Attribute(string.Format("Attribute{0}", attributeLevelCounter + 1)));
+                    var levelLabel = multiLine.ToString().Replace("\r", "").Replace("\n", " ").Trim();
+                    if (levelLabel.StartsWith("/+") == true)
+                    {
+                        levelLabel = levelLabel.Remove(0, 2);
+                        _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Ascending;
+                    }
+                    else if (levelLabel.StartsWith("/-") == true)
+                    {
+                        levelLabel = levelLabel.Remove(0, 2);
+                        _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Descending;
+                    }
+                    else if (levelLabel.StartsWith(":") == true && levelLabel.Length > 0)
+                    {
+                        levelLabel = levelLabel.Remove(0, 1);
+                    }
+                    _attributeTable[attributeLevelCounter].Add(new AttributeLevel(levelLabel, _attributeTable[attributeLevelCounter].Count + 1));
+                    multiLine.Clear();
                 }
-                else if (levelLabel.StartsWith("/-") == true)
-                {
-                    levelLabel = levelLabel.Remove(0, 2);
-                    _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Descending;
-                }
-                else if (levelLabel.StartsWith(":") == true && levelLabel.Length > 0)
-                {
-                    levelLabel = levelLabel.Remove(0, 1);
-                }
-                _attributeTable[attributeLevelCounter].Add(new AttributeLevel(levelLabel, _attributeTable[attributeLevelCounter].Count + 1));
             }
         }
     }
