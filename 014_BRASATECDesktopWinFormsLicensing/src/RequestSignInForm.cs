@@ -57,7 +57,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             // check to see if the starting URI is the redirect URI specified by the client.  
             // If so, keep it as callback data and close
 
-            if (uri.StartsWith(_redirectUri) && uri != "oob://desktopclient/valletecsoftware/sign-in-again")
+            if (uri.StartsWith(_redirectUri) && uri != OpenIdConnectDesktopConstants.RedirectAgainUri)
             {
                 CallbackData = e.Uri;
 
@@ -69,7 +69,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             }
             // check to see if the starting URI is a sign-in again directive - if so cancel it and
             // reset the view source to the original startUri
-            else if (uri == "oob://desktopclient/valletecsoftware/sign-in-again")
+            else if (uri == OpenIdConnectDesktopConstants.RedirectAgainUri)
             {
                 e.Cancel = true;
                 _webView.Source = new Uri(_startUri);

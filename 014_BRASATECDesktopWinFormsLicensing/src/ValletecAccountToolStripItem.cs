@@ -144,12 +144,12 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             // set the UI state based on the current user status and settings
 
             _licenseManager.Events.GetEvent<UserSignedInEvent>()
-                .Subscribe(() => Parent?.InvokeIfRequired(() => UpdateIconAndTooltip()));
+                .Subscribe(() => Parent?.InvokeIfRequired(() => Refresh()));
 
             // Sign-in and sign-out events may arrive on another thread, so the update is
             // marshalled through Parent. While the item has no Parent, the event is ignored.
             _licenseManager.Events.GetEvent<UserSignedOutEvent>()
-                .Subscribe(() => Parent?.InvokeIfRequired(() => UpdateIconAndTooltip()));
+                .Subscribe(() => Parent?.InvokeIfRequired(() => Refresh()));
 
             // 21,600,000 ms = 6 × 60 × 60 × 1000, which is six hours. A Windows Forms timer ticks
             // on the UI thread. The tick only redraws from the manager's current state.
@@ -172,13 +172,14 @@ namespace BRASATEC.Desktop.WinForms.Licensing
 
         /// <summary>
         /// Licenses are fetched only after the sign-in await returns. The icon and tooltip are
-        /// updated by UserSignedInEvent, not here.
+        /// updated by UserSignedInEvent; the licensing modes once the licenses are in.
         /// </summary>
         private async void MenuSignIn_Click(object sender, System.EventArgs e)
         {
             var requestSignInWindow = new RequestSignInForm();
             await _licenseManager.SignInAsync(requestSignInWindow);
             await _licenseManager.UpdateLicensesAsync();
+            Refresh();
         }
 
         /// <summary>
