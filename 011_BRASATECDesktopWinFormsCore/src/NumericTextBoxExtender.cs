@@ -70,6 +70,10 @@ namespace BRASATEC.Desktop.WinForms.Core
             public double Max = Double.MaxValue;
             public bool AllowDecimal;
             public bool AllowNegative;
+            /// <summary>
+            /// The tooltip of an invalid value: {0} is Min, {1} is Max.
+            /// </summary>
+            public string OutOfRangeText = "This value must be between {0} and {1}";
         }
 
         /// <summary>
@@ -175,7 +179,7 @@ namespace BRASATEC.Desktop.WinForms.Core
                     // Set the foreground color to ErrorColor
                     box.ForeColor = EnsurePropertiesExist(box).ErrorColor;
                     _toolTip.SetToolTip(box,
-                        "This value must be between " + EnsurePropertiesExist(box).Min + " and " + EnsurePropertiesExist(box).Max);
+                        string.Format(EnsurePropertiesExist(box).OutOfRangeText, EnsurePropertiesExist(box).Min, EnsurePropertiesExist(box).Max));
                 }
                 else
                     if (box.ForeColor == EnsurePropertiesExist(box).ErrorColor)

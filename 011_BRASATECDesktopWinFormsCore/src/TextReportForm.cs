@@ -153,7 +153,7 @@ namespace BRASATEC.Desktop.WinForms.Core
             this.Name = "TextReportForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = "Text Report";
+            base.Text = "Text Report";
             this.menuReport.ResumeLayout(false);
             this.menuReport.PerformLayout();
             this.ResumeLayout(false);

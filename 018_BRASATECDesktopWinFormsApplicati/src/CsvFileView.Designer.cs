@@ -29,7 +29,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
         private void InitializeComponent()
         {
             this.lblDescription = new BRASATEC.Desktop.WinForms.Core.AutoWrapLabel();
-            this.browserDataFile = new BRASATEC.Desktop.WinForms.Application.Csv.FileBrowser();
+            this.browserDataFile = new BRASATEC.Desktop.WinForms.Core.FileBrowser();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
@@ -94,7 +94,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
         #endregion
 
         private BRASATEC.Desktop.WinForms.Core.AutoWrapLabel lblDescription;
-        private FileBrowser browserDataFile;
+        private BRASATEC.Desktop.WinForms.Core.FileBrowser browserDataFile;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
 
     }
