@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.MemoryMappedFiles;
-using BRASATEC.Shared.SpecializedDictionaries;
+using BRASATEC.Analysis.Legacy.RespondentList;
 
 namespace BRASATEC.Shared.SpecializedCollections
 {
@@ -26,7 +26,7 @@ namespace BRASATEC.Shared.SpecializedCollections
         /// </summary>
         internal readonly List<long> Offsets = new List<long>();
         internal readonly List<long> Lengths = new List<long>();
-        private readonly MemoryCacheDictionary<int, T> _cache = new MemoryCacheDictionary<int, T>(CacheSize);
+        private Cache<int, T> _cache = new Cache<int, T>(CacheSize);
 
         public MemoryMappedList()
         {
@@ -47,6 +47,9 @@ namespace BRASATEC.Shared.SpecializedCollections
             {
 
                 Dispose();
+                Offsets.Clear();
+                Lengths.Clear();
+                _cache = new Cache<int, T>(CacheSize);
             }
 
             _fileName = Path.GetTempFileName();
@@ -119,6 +122,7 @@ namespace BRASATEC.Shared.SpecializedCollections
             try
             {
                 _mmf?.Dispose();
+                _mmf = null;
                 _cache?.Dispose();
                 // The temporary file is deleted only after the mapping that holds it open is
                 // released.

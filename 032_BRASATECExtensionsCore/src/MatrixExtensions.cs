@@ -48,5 +48,10 @@ namespace BRASATEC.Extensions.Core
         {
             matrix.Initialize(0.0);
         }
+
+        public static void InitializeZero(this int[] values)
+        {
+            values.Initialize(0);
+        }
     }
 }
