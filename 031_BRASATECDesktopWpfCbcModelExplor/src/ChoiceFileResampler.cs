@@ -68,9 +68,16 @@ public static class ChoiceFileResampler
             }
             using (LegacyChoiceFileWriter writer = new LegacyChoiceFileWriter(newfilepath, noneOption))
             {
-                foreach (int index in chosen)
+                for (int k = 0; k < chosen.Length; k++)
                 {
-                    writer.AddRespondent(respondents[index]);
+                    if (replace)
+                    {
+                        // A respondent drawn twice must not repeat an ID, which the utilities of
+                        // an estimate are looked up by, so each is numbered by its place in the
+                        // sample (the writer writes it at once).
+                        respondents[chosen[k]].ID = (k + 1).ToString();
+                    }
+                    writer.AddRespondent(respondents[chosen[k]]);
                 }
             }
         }
@@ -78,7 +85,7 @@ public static class ChoiceFileResampler
     }
 
     /// <summary>
-    /// The same respondent may be drawn several times, and each copy is written with the same ID.
+    /// The same respondent may be drawn several times.
     /// </summary>
     private static int[] DrawSampleWithReplacement(int max, int count)
     {

@@ -5,7 +5,7 @@ using System.Linq;
 using BRASATEC.Analysis.Build.Cbc.Abstractions;
 using BRASATEC.Analysis.Build.Cbc.Legacy;
 using BRASATEC.Analysis.Mathematics;
-using BRASATEC.Analysis.Mathematics.Statistics;
+using BRASATEC.Analysis.Mathematics.Core.Statistics;
 using BRASATEC.Analysis.Utilities.Providers.Individual.Csv;
 using BRASATEC.Data.Cbc.Abstractions;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
@@ -13,7 +13,7 @@ using BRASATEC.Data.VariableCoding.Abstractions;
 using BRASATEC.Extensions.Core;
 using BRASATEC.Files.Readers.Cbc.LegacyCho;
 
-using Statistics = BRASATEC.Analysis.Mathematics.Statistics.LinearAlgebra;
+using Statistics = BRASATEC.Analysis.Mathematics.Core.Statistics.LinearAlgebra;
 
 /// <summary>
 /// Scores individual utilities from a CSV file against a holdout choice file. Utilities are looked
