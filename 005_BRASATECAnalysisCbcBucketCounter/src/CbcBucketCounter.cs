@@ -17,11 +17,16 @@ namespace BRASATEC.Analysis.Cbc.BucketCounter;
 public class CbcBucketCounter
 {
     /// <summary>
-    /// These four settings are fixed at construction, so every Tally call uses the same list
+    /// These settings are fixed at construction, so every Tally call uses the same list
     /// layout.
     /// </summary>
     private CbcChoiceTaskResponseType _responseType;
     private CbcChoiceTaskNoneOption _noneOption;
+    /// <summary>
+    /// The none option of the data itself, which decides whether tasks hold a 'None' concept to
+    /// drop.
+    /// </summary>
+    private CbcChoiceTaskNoneOption _dataNoneOption;
     private ICbcChoiceTaskListItemList _taskFilterInfo;
     private CbcBuildRespondentOptions _buildOptions;
 
@@ -73,6 +78,7 @@ public class CbcBucketCounter
     /// </summary>
     public CbcBucketCounter(CbcChoiceTaskResponseType response, CbcChoiceTaskNoneOption none, ICbcChoiceTaskListItemList taskfilters, CbcBuildRespondentOptions options = CbcBuildRespondentOptions.None)
     {
+        _dataNoneOption = none;
         if (options.HasFlag(CbcBuildRespondentOptions.DropNoneRows))
         {
             none = CbcChoiceTaskNoneOption.NoNone;
@@ -100,7 +106,7 @@ public class CbcBucketCounter
 
             // The 'None' concept is removed before the worst or best rows are dropped. The later
             // copies therefore work on a task that no longer has a 'None' concept.
-            if (_noneOption != CbcChoiceTaskNoneOption.NoNone &&
+            if (_dataNoneOption != CbcChoiceTaskNoneOption.NoNone &&
                 _buildOptions.HasFlag(CbcBuildRespondentOptions.DropNoneRows))
             {
                 task = task.CopyWithoutNone();

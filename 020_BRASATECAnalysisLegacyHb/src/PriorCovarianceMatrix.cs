@@ -44,12 +44,14 @@ namespace BRASATEC.Analysis.LegacyHb
                                 }
                             }
                         }
-                        // Uses L-1 parameters; attribute coding methods not listed here add no
-                        // rows.
+                        // Uses L-1 parameters; an excluded attribute adds no rows.
                         ivar += (levelcount - 1);
                         break;
 
                     case AttributeCodingMethod.Linear:
+                    case AttributeCodingMethod.Continuous:
+                    case AttributeCodingMethod.Slope:
+                    case AttributeCodingMethod.PriceSlope:
                     case AttributeCodingMethod.Quadratic:
                     case AttributeCodingMethod.Quartic:
                         M[ivar][ivar] = priorvariance;
@@ -178,6 +180,9 @@ namespace BRASATEC.Analysis.LegacyHb
                             break;
 
                         case AttributeCodingMethod.Linear:
+                        case AttributeCodingMethod.Continuous:
+                        case AttributeCodingMethod.Slope:
+                        case AttributeCodingMethod.PriceSlope:
                         case AttributeCodingMethod.Quadratic:
                         case AttributeCodingMethod.Quartic:
                             ivar++;

@@ -84,8 +84,6 @@ namespace BRASATEC.Desktop.Legacy.Demographics
             try
             {
                 FileName = strFile;
-                //Read labels directly
-                _lstLabels = GetVariableLabels(strFile, locale).ToList();
 
                 using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
                 {
@@ -97,6 +95,8 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                     // enough for this.
                     if (adRow.Any(t => !double.TryParse(t, NumberStyles.Number, locale, out _)))
                     {
+                        //Read labels directly
+                        _lstLabels = GetVariableLabels(strFile, locale).ToList();
                         nLine++;
                         adRow = crdr.ReadRecord();
                     }
