@@ -16,7 +16,6 @@ using BRASATEC.Analysis.Utilities.Providers.Draws.Csv;
 using BRASATEC.Analysis.Utilities.Providers.Individual.Hbu;
 using BRASATEC.Analysis.Utilities.Providers.Draws.Dra;
 
-using BRASATEC.Data.Cbc.Logit.Project;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
 using BRASATEC.Desktop.Data.Cbc.ConstraintInfo;
 
@@ -132,11 +131,13 @@ namespace BRASATEC.Desktop.WinForms.Analysis.Cbc
         private void ProjectAtts_CheckedChanged(object sender, EventArgs e)
         {
             browserHbu.Enabled = false;
+            Browser_FileNameChanged(null);
         }
 
         private void Hbu_CheckedChanged(object sender, EventArgs e)
         {
             browserHbu.Enabled = true;
+            Browser_FileNameChanged(null);
         }
 
         private void Cancel_Click(object sender, EventArgs e)

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using BRASATEC.Analysis.Cbc.UtilityCalibration;
 using BRASATEC.Desktop.WinForms.Application;
 using BRASATEC.Desktop.WinForms.Core;
-using BRASATEC.Desktop.WinForms.Data.Core;
 using BRASATEC.Files.Readers.Conjoint.LegacyCalib;
 using BRASATEC.Shared.OperationResult;
 using BRASATEC.Shared.Progress.Abstractions;
@@ -77,11 +76,11 @@ public class UtilityCalibrateForm : Form
 	{
 		try
 		{
-			// Lowercasing lets Replace match the extension in any case. The output path comes out
-			// lowercased too: "C:\Data\Project.HBU" becomes "c:\data\project_calib.hbu".
-			string strHbu = browserHbu.FileName.ToLower();
-			string strOutput = strHbu.Replace(".hbu", "_calib.hbu");
-			string strCal = this.browserCal.FileName.ToLower();
+			// The output replaces the extension, whatever its case, and keeps the rest of the path as
+			// it is: "C:\Data\Project.HBU" becomes "C:\Data\Project_calib.hbu".
+			string strHbu = browserHbu.FileName;
+			string strOutput = Path.ChangeExtension(strHbu, null) + "_calib.hbu";
+			string strCal = this.browserCal.FileName;
 			this.browserHbu.Enabled = false;
 			this.browserCal.Enabled = false;
 			this.toolStripStatus.Visible = true;
@@ -115,6 +114,8 @@ public class UtilityCalibrateForm : Form
 		}
 		finally
 		{
+			this.browserHbu.Enabled = true;
+			this.browserCal.Enabled = true;
 			this.toolStripStatus.Visible = false;
 			this.toolStripProgress.Visible = false;
 			this.toolStripLabelBegin.Visible = true;
