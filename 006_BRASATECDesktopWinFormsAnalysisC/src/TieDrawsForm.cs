@@ -20,7 +20,6 @@ using BRASATEC.Data.Conjoint.Attributes.Abstractions;
 using BRASATEC.Desktop.Data.Cbc.ConstraintInfo;
 
 using BRASATEC.Desktop.WinForms.Core;
-using BRASATEC.Desktop.WinForms.Application;
 
 using BRASATEC.Shared.Progress.Abstractions;
 using BRASATEC.Shared.OperationResult;

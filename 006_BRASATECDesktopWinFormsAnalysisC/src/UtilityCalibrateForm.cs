@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BRASATEC.Analysis.Cbc.UtilityCalibration;
-using BRASATEC.Desktop.WinForms.Application;
 using BRASATEC.Desktop.WinForms.Core;
 using BRASATEC.Files.Readers.Conjoint.LegacyCalib;
 using BRASATEC.Shared.OperationResult;
