@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Threading;
@@ -122,6 +123,57 @@ namespace BRASATEC.Tests
                     }
                 });
             }
+        }
+
+        private enum Shade
+        {
+            [Description("Light shade")] Light,
+            Dark,
+        }
+
+        [Fact]
+        public void ComboBoxHelperMakesTheValueTheSelectedValue()
+        {
+            OnStaThread(() =>
+            {
+                using (var form = new Form())
+                {
+                    var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                    form.Controls.Add(combo);
+                    ComboBoxHelper<Shade>.CreateHelpers(ref combo, new[] { Shade.Light, Shade.Dark });
+                    combo.SelectedValue = Shade.Dark;
+                    Assert.Equal(Shade.Dark, (Shade)combo.SelectedValue);
+                    Assert.Equal("Light shade", combo.GetItemText(combo.Items[0]));
+                }
+            });
+        }
+
+        [Fact]
+        public void RecentFileViewTakesTheSelectedRecentFile()
+        {
+            OnStaThread(() =>
+            {
+                using (var view = new RecentFileView { RecentFiles = new[] { "/data/a.cbchb", "/data/b.cbchb" } })
+                {
+                    var list = (ListBox)view.Controls[0];
+                    list.SelectedIndex = 1;
+                    Assert.Equal("/data/b.cbchb", view.FileName);
+                }
+            });
+        }
+
+        [Fact]
+        public void AutoWrapLabelGrowsToItsWrappedText()
+        {
+            OnStaThread(() =>
+            {
+                using (var label = new AutoWrapLabel { Width = 100, Text = "One" })
+                {
+                    int oneLine = label.Height;
+                    label.Text = "A description long enough to wrap over several lines of this label";
+                    Assert.True(label.Height > 2 * oneLine);
+                }
+            });
         }
 
         [Fact]
