@@ -16,6 +16,12 @@ using Xunit;
 
 namespace BRASATEC.Tests
 {
+    /// <summary>
+    /// Runs alone, after the tests that run in parallel, since it turns off Mono's WinForms
+    /// context (see ControlContext).
+    /// </summary>
+    [CollectionDefinition(nameof(LicensingTests), DisableParallelization = true)]
+    [Collection(nameof(LicensingTests))]
     public class LicensingTests
     {
         [Fact]
@@ -161,7 +167,7 @@ namespace BRASATEC.Tests
 
         /// <summary>
         /// Runs the test on a thread with a WinForms message loop, as the program runs the account
-        /// controls. All tests share that thread: Mono's WinForms keeps to the first such thread.
+        /// controls. The tests share that thread.
         /// </summary>
         private static void RunOnUiThread(Func<Task> test)
         {
@@ -186,14 +192,35 @@ namespace BRASATEC.Tests
             var context = new TaskCompletionSource<SynchronizationContext>();
             var thread = new Thread(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                context.SetResult(SynchronizationContext.Current);
+                context.SetResult(new ControlContext());
                 Application.Run();
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             return context.Task.Result;
         });
+
+        /// <summary>
+        /// Runs callbacks on the thread of a control made on the tests' UI thread. Mono's WinForms
+        /// context posts through one control made on the first WinForms thread, here another
+        /// test's, so it is kept from installing itself.
+        /// </summary>
+        private sealed class ControlContext : SynchronizationContext
+        {
+            private readonly Control _control = new Control();
+
+            public ControlContext()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                _control.CreateControl();
+                SetSynchronizationContext(this);
+            }
+
+            public override void Post(SendOrPostCallback callback, object state) =>
+                _control.BeginInvoke(callback, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
 
         /// <summary>
         /// The stand-in sign-in and licence servers, with the manager's settings pointing at them,
