@@ -142,6 +142,78 @@ namespace BRASATEC.Tests
             }
         }
 
+        /// <summary>
+        /// Respondents who choose by logit utilities around common part-worths: attribute 1
+        /// [1.5, 0, -1.5], 2 [-1, 0.5, 0.5], 3 linear [-1, 0, 1], none -1.
+        /// </summary>
+        private static string SimulatedStudy(int respondents, int tasks)
+        {
+            var random = new Random(3);
+            double[][] means = { new[] { 1.5, 0, -1.5 }, new[] { -1, 0.5, 0.5 }, new[] { -1.0, 0, 1 } };
+            var text = new StringBuilder();
+            for (var id = 1; id <= respondents; id++)
+            {
+                var worths = means.Select(m => m.Select(w => w + random.NextDouble() - 0.5).ToArray()).ToArray();
+                var choices = new List<(int[][], int)>();
+                for (var t = 0; t < tasks; t++)
+                {
+                    var concepts = Enumerable.Range(0, 3).Select(c => Enumerable.Range(0, 3).Select(a => random.Next(3) + 1).ToArray()).ToArray();
+                    var utilities = concepts.Select(c => c.Select((level, a) => worths[a][level - 1]).Sum()).Concat(new[] { -1.0 })
+                        .Select(u => u - Math.Log(-Math.Log(random.NextDouble()))).ToList();
+                    choices.Add((concepts, utilities.IndexOf(utilities.Max()) + 1));
+                }
+                text.Append(Respondent(id, 1, choices.ToArray()));
+            }
+            return text.ToString();
+        }
+
+        [Fact]
+        public void GoEstimatesEachCandidateOnTheTestTasksAndScoresItOnTheHoldouts()
+        {
+            using (var folder = new TempFolder())
+            {
+                var file = folder.Write("study.cho", SimulatedStudy(40, 10));
+                var viewmodel = new ProjectViewModel
+                {
+                    InputFile = file,
+                    HBFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CBCHBCon.exe"),
+                    ReplaceRespondents = true,
+                    AutoReplicationCount = false,
+                    InteractionReplicationCount = 2,
+                    LinearAttributes = "3",
+                    Interactions = "1x2",
+                    PriorVariances = "1.0",
+                    PriorDegreesOfFreedom = "5",
+                    HBBurnInIterations = 300,
+                    HBSavedDraws = 200,
+                    CleanupHBFiles = false,
+                };
+                viewmodel.Go.Execute(null);
+
+                foreach (var name in new[] { "replication1.cho", "replication2_test.cho", "replication2_validation.cho", "replication2_holdouts.csv", "modelexplorer/study_replication2_test_linear3.csv" })
+                {
+                    Assert.True(File.Exists(folder.File("study_" + name)), name);
+                }
+                var results = File.ReadAllLines(folder.File("study_modelexplorer.csv")).Skip(1).Select(l => l.Split(',')).ToList();
+                Assert.Equal(new[] { "Base", "Linear 3", "Interaction 1x2", "Prior variance 1 d.f. 5" }, results.Select(r => r[0]));
+                foreach (var result in results)
+                {
+                    // Four alternatives (three concepts and the none) give a chance of 0.25.
+                    Assert.Equal("2", result[1]);
+                    Assert.InRange(double.Parse(result[2], CultureInfo.InvariantCulture), 0.45, 1);
+                    Assert.InRange(double.Parse(result[4], CultureInfo.InvariantCulture), 0.3, 1);
+                }
+
+                // With the clean-up settings on, only the choice file and the results stay.
+                viewmodel.LinearAttributes = string.Empty;
+                viewmodel.DoHBInteractionSearch = viewmodel.DoHBModelExplorer = false;
+                viewmodel.CleanupHBFiles = viewmodel.CleanupSampleFiles = true;
+                viewmodel.Go.Execute(null);
+                Assert.Equal(new[] { file, folder.File("study_modelexplorer.csv") }, Directory.GetFileSystemEntries(folder.Path).OrderBy(f => f));
+                Assert.Single(File.ReadAllLines(folder.File("study_modelexplorer.csv")).Skip(1));
+            }
+        }
+
         [Fact]
         public void ViewModelSavedOnCloseComesBackOnLoad()
         {
