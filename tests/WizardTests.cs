@@ -1,5 +1,17 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using BRASATEC.Data.Cbc.Abstractions;
+using BRASATEC.Desktop.Application.Abstractions;
+using BRASATEC.Desktop.Data.Cbc;
+using BRASATEC.Desktop.WinForms.Application.Cbc;
+using BRASATEC.Desktop.WinForms.Application.Csv;
+using BRASATEC.Desktop.WinForms.Core;
 using BRASATEC.Files.Readers.Cbc.DualCsv;
 using BRASATEC.Files.Readers.Cbc.SingleCsv;
 using Xunit;
@@ -60,6 +72,221 @@ namespace BRASATEC.Tests
             {
                 Assert.Equal(expected, DualCsvChoiceFile.DesignHasNoneOption(folder.Write("design.csv", design), CultureInfo.InvariantCulture));
                 Assert.False(DualCsvChoiceFile.DesignHasNoneOption(folder.File("missing.csv"), CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>
+        /// Shows the wizard; once it is up, drives its controls, then presses Continue as soon as
+        /// the idle check enables it (or cancels after two seconds).
+        /// </summary>
+        private static DialogResult Drive(Form wizard, Action<Form> drive)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            var ticks = 0;
+            timer.Tick += (sender, e) =>
+            {
+                var btContinue = Find<Button>(wizard, "btContinue");
+                if (ticks++ == 0)
+                {
+                    drive(wizard);
+                }
+                else if (btContinue.Enabled || ticks > 40)
+                {
+                    timer.Stop();
+                    if (btContinue.Enabled)
+                        btContinue.PerformClick();
+                    else
+                        wizard.Close();
+                }
+            };
+            EventHandler start = (sender, e) => timer.Start();
+            wizard.Shown += start;
+            try
+            {
+                return wizard.ShowDialog();
+            }
+            finally
+            {
+                wizard.Shown -= start;
+                timer.Dispose();
+            }
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+        /// <summary>
+        /// The file boxes inside a control, in layout order.
+        /// </summary>
+        private static FileBrowser[] Browsers(Control parent) => parent.Controls.Cast<Control>()
+            .SelectMany(c => c is FileBrowser browser ? new[] { browser } : Browsers(c)).ToArray();
+
+        private static void Pick(Form wizard, string tab, params string[] files)
+        {
+            var tabs = Find<TabControl>(wizard, "tabStripFileTypes");
+            tabs.SelectedTab = Find<TabPage>(wizard, tab);
+            var browsers = Browsers(tabs.SelectedTab);
+            for (var i = 0; i < files.Length; i++)
+                browsers[i].FileName = files[i];
+        }
+
+        private static void OnStaThread(Action action)
+        {
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+                throw new Exception("On the STA thread: " + error, error);
+        }
+
+        [Fact]
+        public void CbcWizardReturnsEachNewDataFileTab()
+        {
+            using (var folder = new TempFolder())
+            {
+                var cho = folder.Write("study.cho", "1 0 2 1 0\n2\n1 2 0\n2 1 1\n");
+                var att = folder.Write("study.att", "Brand\nA\nB\n");
+                var csv = folder.Write("choices.csv", ChoiceCsv);
+                var design = folder.Write("design.csv", "1,1,1,1,2\n1,1,2,0,0\n");
+                var responses = folder.Write("responses.csv", "1,1,2\n");
+                OnStaThread(() =>
+                {
+                    // The default companion lists are empty: a .cho alone, nothing to import.
+                    using (var wizard = new CbcProjectWizard())
+                    {
+                        Assert.Equal(DialogResult.OK, Drive(wizard, w => Pick(w, "tabStripLegacyCho", cho)));
+                        Assert.Equal(ProjectWizardOpenType.CreateNew, wizard.OpenType);
+                        Assert.Equal(DataFileInfo.DataFileTypes.LegacyChoice, wizard.DataType);
+                        Assert.Equal(cho, wizard.DataFile);
+                        Assert.Empty(wizard.ImportFiles);
+                    }
+                    // A required companion is listed as "(Required)" and returned under its own name.
+                    using (var wizard = new CbcProjectWizard { RequiredImportExtensions = new[] { ".att" }, OptionalImportExtensions = new[] { ".dem" } })
+                    {
+                        wizard.StartupOption = StartupOption.OpenLastProject;
+                        Assert.Equal(DialogResult.OK, Drive(wizard, w => Pick(w, "tabStripLegacyCho", cho)));
+                        Assert.Equal(new[] { att }, wizard.ImportFiles);
+                        Assert.Equal(StartupOption.OpenLastProject, wizard.StartupOption);
+                        Assert.Throws<Exception>(() => wizard.ResponseFile);
+                    }
+                    using (var wizard = new CbcProjectWizard())
+                    {
+                        Assert.Equal(DialogResult.OK, Drive(wizard, w => Pick(w, "tabStripSingleCSV", csv)));
+                        Assert.Equal(DataFileInfo.DataFileTypes.SingleCSV, wizard.DataType);
+                        Assert.Equal(csv, wizard.DataFile);
+                        Assert.Null(wizard.ImportFiles);
+                    }
+                    using (var wizard = new CbcProjectWizard())
+                    {
+                        // Continue waits for the response file; the design's none concept is found.
+                        Assert.Equal(DialogResult.Cancel, Drive(wizard, w => Pick(w, "tabStripDualCSV", design)));
+                        Assert.Equal(DialogResult.OK, Drive(wizard, w => Pick(w, "tabStripDualCSV", design, responses)));
+                        Assert.Equal(DataFileInfo.DataFileTypes.DualCSV, wizard.DataType);
+                        Assert.Equal(design, wizard.DataFile);
+                        Assert.Equal(responses, wizard.ResponseFile);
+                        Assert.Equal(new[] { responses }, wizard.ImportFiles);
+                        Assert.Equal(CbcChoiceTaskNoneOption.Present, wizard.NoneOption);
+                        Assert.Equal(CbcChoiceTaskResponseType.Choice, wizard.ResponseType);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// Activating a recent project closes the wizard at once; a browsed one goes through
+        /// Continue. Both wizards behave alike.
+        /// </summary>
+        [Fact]
+        public void WizardsOpenARecentOrBrowsedProject()
+        {
+            using (var folder = new TempFolder())
+            {
+                var recent = new[] { folder.Write("a.cbchb", ""), folder.Write("b.cbchb", "") };
+                OnStaThread(() =>
+                {
+                    foreach (var create in new Func<IWinFormsProjectWizard>[] { () => new CbcProjectWizard(), () => new CsvProjectWizard() })
+                    {
+                        using (var wizard = (Form)create())
+                        {
+                            ((IWinFormsProjectWizard)wizard).RecentFiles = recent;
+                            Assert.Equal(DialogResult.OK, Drive(wizard, w =>
+                            {
+                                Find<RadioPanel>(w, "rdpOpenExisting").Checked = true;
+                                var list = Find<Control>(w, "viewRecentFiles").Controls.OfType<ListBox>().Single();
+                                list.SelectedIndex = 1;
+                                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                            }));
+                            Assert.Equal(ProjectWizardOpenType.OpenExisting, ((IWinFormsProjectWizard)wizard).OpenType);
+                            Assert.Equal(recent[1], ((IWinFormsProjectWizard)wizard).ProjectToOpen);
+
+                            Assert.Equal(DialogResult.OK, Drive(wizard, w => Browsers(Find<Control>(w, "viewRecentFiles")).Single().FileName = recent[0]));
+                            Assert.Equal(recent[0], ((IWinFormsProjectWizard)wizard).ProjectToOpen);
+                        }
+                    }
+                });
+            }
+        }
+
+        [Fact]
+        public void CsvWizardReturnsTheDataAndDemographicsFiles()
+        {
+            using (var folder = new TempFolder())
+            {
+                var data = folder.Write("data.csv", "ID,Q1\n1,3\n");
+                var demographics = folder.Write("demographics.csv", "ID,Age\n1,34\n");
+                OnStaThread(() =>
+                {
+                    using (var wizard = new CsvProjectWizard { ShowDemographicsFile = true })
+                    {
+                        Assert.Equal(DialogResult.Cancel, Drive(wizard, w => Browsers(Find<Control>(w, "viewDataFile")).Single().FileName = folder.File("missing.csv")));
+                        Assert.Equal(DialogResult.OK, Drive(wizard, w =>
+                        {
+                            Browsers(Find<Control>(w, "viewDataFile")).Single().FileName = data;
+                            Browsers(Find<Control>(w, "viewDemographicFile")).Single().FileName = demographics;
+                        }));
+                        Assert.Equal(ProjectWizardOpenType.CreateNew, wizard.OpenType);
+                        Assert.Equal(data, wizard.DataFile);
+                        Assert.Equal(demographics, wizard.DemographicsFile);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// A file with decimal commas loads as numbers and an edit is saved in the file's culture,
+        /// whatever the thread's culture.
+        /// </summary>
+        [Fact]
+        public void CsvEditorSavesInTheFileCulture()
+        {
+            using (var folder = new TempFolder())
+            {
+                var file = folder.Write("prices.csv", "Name;Preis;Menge\nA;1,5;2\nB;2,25;3\n");
+                OnStaThread(() =>
+                {
+                    Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
+                    using (var editor = new CsvEditor())
+                    {
+                        Assert.True(editor.LoadFile(file, German, CancellationToken.None));
+                        var grid = Find<System.Windows.Forms.DataGridView>(editor, "viewData");
+                        Assert.Equal("Preis", grid.Columns[1].Name);
+                        Assert.Equal(1.5, grid[1, 0].Value);
+                        grid[1, 1].Value = 3.75;
+                        typeof(CsvEditor).GetMethod("SaveFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
+                    }
+                });
+                Assert.Equal(new[] { "Name;Preis;Menge", "A;1,5;2", "B;3,75;3" }, File.ReadAllLines(file));
             }
         }
     }

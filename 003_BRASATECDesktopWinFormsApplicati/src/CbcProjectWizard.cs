@@ -51,12 +51,12 @@ namespace BRASATEC.Desktop.WinForms.Application.Cbc
     /// <summary>
     /// Gets or sets list of required-to-existing additional import file extensions.
     /// </summary>
-    public string[] RequiredImportExtensions { get; set; }
+    public string[] RequiredImportExtensions { get; set; } = new string[0];
 
     /// <summary>
     /// Gets or sets list of optional additional import file extensions.
     /// </summary>
-    public string[] OptionalImportExtensions { get; set; }
+    public string[] OptionalImportExtensions { get; set; } = new string[0];
 
     /// <summary>
     /// The text for the form header at the top
@@ -415,8 +415,6 @@ namespace BRASATEC.Desktop.WinForms.Application.Cbc
       if(System.IO.File.Exists(strFileName))
       {
         List<DataFileInfo.LegacyChoiceAdditionalImportFileInfo> infos = new();
-        // RequiredImportExtensions and OptionalImportExtensions must be non-null before a legacy
-        // file is chosen, or this loop throws.
         foreach(string extension in RequiredImportExtensions)
         {
           // Companion files share the data file's path and name, e.g. "C:\data\study.cho" with
@@ -490,6 +488,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Cbc
     {
       if( disposing )
       {
+        System.Windows.Forms.Application.Idle -= Application_Idle;
         components?.Dispose();
       }
       base.Dispose( disposing );

@@ -201,9 +201,9 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
 
                     for (int r = 0; r < nRows; r++)
                     {
-                        fileWriter.Write(viewData[0, r].Value);
+                        fileWriter.Write(Convert.ToString(viewData[0, r].Value, _locale));
                         for (int c = 1; c < viewData.ColumnCount; c++)
-                            fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, viewData[c, r].Value);
+                            fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, Convert.ToString(viewData[c, r].Value, _locale));
                         fileWriter.WriteLine();
                     }
                 }

@@ -29,7 +29,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
         private void InitializeComponent()
         {
             this.lblDescription = new BRASATEC.Desktop.WinForms.Core.AutoWrapLabel();
-            this.browserDataFile = new BRASATEC.Desktop.WinForms.Application.Csv.FileBrowser();
+            this.browserDataFile = new BRASATEC.Desktop.WinForms.Core.FileBrowser();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
@@ -43,6 +43,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
             this.lblDescription.Size = new System.Drawing.Size(494, 13);
             this.lblDescription.TabIndex = 2;
             this.lblDescription.Text = "Data file";
+            this.lblDescription.SizeChanged += new System.EventHandler(this.Description_SizeChanged);
             // 
             // browserDataFile
             // 
@@ -55,7 +56,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
             this.browserDataFile.FileMustExist = true;
             this.browserDataFile.FileName = "";
             this.browserDataFile.FileNotFoundText = "The file does not exist.";
-            this.browserDataFile.InvalidCharactersText = "The filename has invalid characters (.";
+            this.browserDataFile.InvalidCharactersText = "The filename has invalid characters.";
             this.browserDataFile.InvalidExtensionText = "The file does not have a correct extension.";
             this.browserDataFile.Location = new System.Drawing.Point(3, 22);
             this.browserDataFile.Name = "browserDataFile";
@@ -74,7 +75,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
             this.tableLayoutPanel1.RowCount = 2;
             this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.tableLayoutPanel1.Size = new System.Drawing.Size(500, 55);
             this.tableLayoutPanel1.TabIndex = 4;
             // 
@@ -94,7 +95,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
         #endregion
 
         private BRASATEC.Desktop.WinForms.Core.AutoWrapLabel lblDescription;
-        private FileBrowser browserDataFile;
+        private BRASATEC.Desktop.WinForms.Core.FileBrowser browserDataFile;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
 
     }

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
+using BRASATEC.Desktop.WinForms.Core;
+
 namespace BRASATEC.Desktop.WinForms.Application.Csv
 {
     /// <summary>

@@ -40,7 +40,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
       this.lblStartupOption = new System.Windows.Forms.Label();
       this.cbStartupOption = new System.Windows.Forms.ComboBox();
       this.rdpOpenExisting = new BRASATEC.Desktop.WinForms.Core.RadioPanel();
-      this.viewRecentFiles = new BRASATEC.Desktop.WinForms.Application.Csv.RecentFileView();
+      this.viewRecentFiles = new BRASATEC.Desktop.WinForms.Core.RecentFileView();
       this.rdpCreateNew = new BRASATEC.Desktop.WinForms.Core.RadioPanel();
       this.table = new System.Windows.Forms.TableLayoutPanel();
       this.viewDataFile = new BRASATEC.Desktop.WinForms.Application.Csv.CsvFileView();
@@ -141,7 +141,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
       this.viewRecentFiles.Padding = new System.Windows.Forms.Padding(3);
       this.viewRecentFiles.Size = new System.Drawing.Size(764, 325);
       this.viewRecentFiles.TabIndex = 0;
-      this.viewRecentFiles.RecentFileSelected += new BRASATEC.Desktop.WinForms.Application.Csv.FileOperationHandler(this.ViewRecentFiles_RecentFileSelected);
+      this.viewRecentFiles.RecentFileSelected += new BRASATEC.Desktop.WinForms.Core.FileOperationHandler(this.ViewRecentFiles_RecentFileSelected);
       this.viewRecentFiles.MouseClick += new System.Windows.Forms.MouseEventHandler(this.GroupOpenExisting_MouseClick);
       // 
       // rdpCreateNew
