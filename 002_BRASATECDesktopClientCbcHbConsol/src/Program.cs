@@ -48,7 +48,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 				appSettings.Load();
 				_locale = appSettings.CurrentCulture;
 			}
-			finally
+			catch
 			{
 				_locale = CultureInfo.InvariantCulture;
 			}
@@ -83,7 +83,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 						Program.WriteLine("          should be in quotes, i.e. /out:\"d:\\studies\\out.txt\"");
 						Program.WriteLine("     /estimate:filename");
 						Program.WriteLine("          (Optional) Estimates the specified project file.  Full paths");
-						Program.WriteLine("          should be in quotes, i.e. /out:\"d:\\studies\\project.cbchb\"");
+						Program.WriteLine("          should be in quotes, i.e. /estimate:\"d:\\studies\\project.cbchb\"");
 						Program.WriteLine();
 						Program.WriteLine("For more information about interpreter commands, please see Appendix N");
 						Program.WriteLine("in the documentation.");
@@ -150,10 +150,16 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 				String strOperation = String.Empty;
 				String[] astrArguments = null;
 
-				// ParseCommand reports a null or blank line as "unknown", and that falls through
-				// to the "Unknown command" error. Console.ReadLine returns null at the end of
-				// redirected input.
-				Program.ParseCommand(Program.ReadLine(), ref strOperation, ref astrArguments);
+				// ParseCommand reports a blank line as "unknown", and that falls through to the
+				// "Unknown command" error. Console.ReadLine returns null at the end of redirected
+				// input, which ends the program as exit does.
+				String line = Program.ReadLine();
+				if (line == null)
+				{
+					_writer?.Close();
+					break;
+				}
+				Program.ParseCommand(line, ref strOperation, ref astrArguments);
 
 				// This flag is set only when a command fails. It is combined with _sarcasm in the
 				// finally block.
@@ -666,7 +672,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 						Program.WriteLine("          should be in quotes, i.e. /out:\"d:\\studies\\out.txt\"");
 						Program.WriteLine("     /estimate:filename");
 						Program.WriteLine("          (Optional) Estimates the specified project file.  Full paths");
-						Program.WriteLine("          should be in quotes, i.e. /out:\"d:\\studies\\project.cbchb\"");
+						Program.WriteLine("          should be in quotes, i.e. /estimate:\"d:\\studies\\project.cbchb\"");
 						Program.WriteLine();
 						Program.WriteLine("For more information about interpreter commands, please see Appendix N");
 						Program.WriteLine("in the documentation.");

@@ -22,12 +22,13 @@ namespace BRASATEC.Analysis.LegacyHb
 		private int ietah;
 		private double dCache;
 		private double[] adCache;
-		private readonly int priordegreesoffreedom = 5;
+		private int priordegreesoffreedom;
 
 		public double[][] Covariances { get;  private set; }
         public double[][] InverseCovariances { get; private set; }
-        public void Initialize(int varcount, int covariatecount, int respcount, ZigguratGaussianSampler normals, ICurrentBetas currentbetas, double[][] priorcovariances)
+        public void Initialize(int varcount, int covariatecount, int respcount, ZigguratGaussianSampler normals, ICurrentBetas currentbetas, double[][] priorcovariances, int priordegreesoffreedom = 5)
 		{
+			this.priordegreesoffreedom = priordegreesoffreedom;
 			this.varcount = varcount;
 			this.covariatecount = covariatecount;
 			this.respcount = respcount;
@@ -36,7 +37,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
 			adZ = new double[this.covariatecount];
 			adTemp = new double[this.varcount];
-			// Posterior degrees of freedom: respondents plus variables plus the prior's 5, e.g.
+			// Posterior degrees of freedom: respondents plus variables plus the prior's, e.g.
 			// 300 + 10 + 5 = 315 draws per update.
 			ietah = this.respcount + this.varcount + priordegreesoffreedom;
 
@@ -65,8 +66,8 @@ namespace BRASATEC.Analysis.LegacyHb
 			{
 				for (int ivar2 = 0; ivar2 < this.varcount; ivar2++)
 				{
-					// Prior scale is the prior covariance times (varcount + 5), e.g. 10 variables
-					// gives a factor of 15.
+					// Prior scale is the prior covariance times (varcount + prior degrees of
+					// freedom), e.g. 10 variables and 5 give a factor of 15.
 					this.priorcovariances[ivar1][ivar2] *= (this.varcount + priordegreesoffreedom);
 				}
 			}
