@@ -178,21 +178,27 @@ namespace BRASATEC.Analysis.LegacyHb
             var result = 0.0;
             foreach (var task in respondent.Tasks)
             {
-                var sum = task.Y.Sum();
+                double sum = 0, max = double.MinValue, expSum = 0;
+                var utilities = new double[task.Y.Length];
+                for (var c = 0; c < utilities.Length; c++)
+                {
+                    sum += task.Y[c];
+                    var row = task.X[c];
+                    for (var j = 0; j < betas.Length; j++)
+                    {
+                        utilities[c] += row[j] * betas[j];
+                    }
+                    max = Math.Max(max, utilities[c]);
+                }
                 if (sum == 0)
                 {
                     continue;
                 }
-                var utilities = new double[task.Y.Length];
                 for (var c = 0; c < utilities.Length; c++)
                 {
-                    for (var j = 0; j < betas.Length; j++)
-                    {
-                        utilities[c] += task.X[c][j] * betas[j];
-                    }
+                    expSum += Math.Exp(utilities[c] - max);
                 }
-                var max = utilities.Max();
-                var logSum = max + Math.Log(utilities.Sum(u => Math.Exp(u - max)));
+                var logSum = max + Math.Log(expSum);
                 for (var c = 0; c < utilities.Length; c++)
                 {
                     result += TaskWeight * task.Y[c] / sum * (utilities[c] - logSum);

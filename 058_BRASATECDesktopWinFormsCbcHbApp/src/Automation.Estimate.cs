@@ -11,6 +11,7 @@ using BRASATEC.Analysis.Build.Cbc.Legacy;
 using BRASATEC.Analysis.Cbc.Constraints;
 using BRASATEC.Analysis.Legacy.RespondentList;
 using BRASATEC.Analysis.LegacyHb;
+using BRASATEC.Analysis.Utilities.Providers.Individual.Hbu;
 using BRASATEC.Data.Abstractions;
 using BRASATEC.Data.Cbc.Abstractions;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
@@ -200,40 +201,24 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
 
         private static void WriteResults(string outputBase, IAttributeModel model, ParameterMap map, RespondentList<HbRespondent> respondents, HbSampler sampler)
         {
-            var invariant = CultureInfo.InvariantCulture;
             double fit = 0;
             double[] betas = null, squares = null;
             using (var csv = new CsvFileWriter(outputBase + ".csv", new UTF8Encoding(false)))
-            using (var hbu = new StreamWriter(outputBase + ".hbu"))
+            using (var hbu = new LegacyUtilityFileWriter(outputBase + ".hbu", model, map.IncludeNone))
             {
                 csv.WriteRecord(new object[] { "ID", "Fit" }.Concat(map.Labels));
-                hbu.WriteLine($"{model.Count} {(map.IncludeNone ? 1 : 0)} {map.Interactions.Count}");
-                for (var a = 0; a < model.Count; a++)
-                {
-                    hbu.WriteLine($"{model[a].Count} {model.AttributeCodingMethods[a]} {model[a].Label}");
-                    foreach (var level in model[a])
-                    {
-                        hbu.WriteLine($"{level.Value.ToString(invariant)} {level.Label}");
-                    }
-                }
-                foreach (var interaction in map.Interactions)
-                {
-                    hbu.WriteLine($"{interaction.FirstAttribute + 1} {interaction.SecondAttribute + 1}");
-                }
                 for (var i = 0; i < respondents.Count; i++)
                 {
                     sampler.Betas.GetAverage(i, ref fit, ref betas, ref squares);
                     csv.WriteRecord(new object[] { respondents[i].ID, fit }.Concat(betas.Cast<object>()));
-                    var values = map.Expand(betas);
-                    hbu.WriteLine($"{respondents[i].ID} {fit.ToString(invariant)} {values.Length}");
-                    hbu.WriteLine(string.Join(" ", values.Select(v => v.ToString(invariant))));
+                    hbu.Write(respondents[i].ID, fit, map.Expand(betas));
                 }
             }
             if (sampler.Draws != null)
             {
                 using (var csv = new CsvFileWriter(outputBase + "_draws.csv", new UTF8Encoding(false)))
                 {
-                    csv.WriteRecord(new object[] { "ID", "Draw", "Fit" }.Concat(map.ValueLabels));
+                    csv.WriteRecord(new object[] { "ID", "Draw", "Fit" }.Concat(LegacyUtilityFileWriter.GetValueLabels(model, map.IncludeNone)));
                     betas = new double[map.Count];
                     for (var i = 0; i < respondents.Count; i++)
                     {

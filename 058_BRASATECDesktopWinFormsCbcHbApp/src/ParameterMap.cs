@@ -5,6 +5,7 @@ using BRASATEC.Analysis.Build.Cbc.Abstractions;
 using BRASATEC.Analysis.Build.Cbc.Legacy;
 using BRASATEC.Analysis.Cbc.Constraints;
 using BRASATEC.Analysis.Mathematics.Core.Statistics;
+using BRASATEC.Analysis.Utilities.Providers.Individual.Hbu;
 using BRASATEC.Data.Cbc.Abstractions;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
 using BRASATEC.Data.Conjoint.Attributes.Core.Extensions;
@@ -17,7 +18,7 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
     /// interactions, none last), and the per-level values of the .hbu order: for each attribute
     /// max(1, level count) part-worths, for each interaction its cells (first attribute's level
     /// outer), then the none utility. Each value is a coded row, as ToBuildResp codes that level,
-    /// times the coefficients.
+    /// times the coefficients; LegacyUtilityFileWriter gives their labels.
     /// </summary>
     public class ParameterMap
     {
@@ -32,14 +33,7 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
 
         public string[] Labels { get; }
 
-        /// <summary>
-        /// The interactions in coded order, by 0-based attribute numbers.
-        /// </summary>
-        public IList<AttributeInteraction> Interactions { get; } = new List<AttributeInteraction>();
-
         public double[][] ValueRows { get; }
-
-        public string[] ValueLabels { get; }
 
         public ParameterMap(IAttributeModel model, VariableCodingMethod coding, bool includeNone)
         {
@@ -51,7 +45,6 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
             _valueOffsets = new int[model.Count];
             var labels = new List<string>();
             var concepts = new List<double[]>();
-            var valueLabels = new List<string>();
             var kept = new List<(int Start, int Length)>();
             for (var a = 0; a < model.Count; a++)
             {
@@ -64,28 +57,20 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
                 for (var l = 1; l <= Math.Max(1, model[a].Count); l++)
                 {
                     concepts.Add(Concept((a, l)));
-                    valueLabels.Add(LevelLabel(a, l));
                     kept.Add((_mainOffsets[a], model.GetMainEffectCount(a)));
                 }
             }
-            for (var a1 = 0; a1 < model.Count - 1; a1++)
+            foreach (var interaction in LegacyUtilityFileWriter.GetInteractions(model))
             {
-                for (var a2 = a1 + 1; a2 < model.Count; a2++)
+                int a1 = interaction.FirstAttribute, a2 = interaction.SecondAttribute;
+                var start = labels.Count;
+                labels.AddRange(from x in ColumnLabels(a1) from y in ColumnLabels(a2) select $"{x} x {y}");
+                for (var l1 = 1; l1 <= Math.Max(1, model[a1].Count); l1++)
                 {
-                    if (model.HasInteraction(a1, a2))
+                    for (var l2 = 1; l2 <= Math.Max(1, model[a2].Count); l2++)
                     {
-                        Interactions.Add(new AttributeInteraction(a1, a2));
-                        var start = labels.Count;
-                        labels.AddRange(from x in ColumnLabels(a1) from y in ColumnLabels(a2) select $"{x} x {y}");
-                        for (var l1 = 1; l1 <= Math.Max(1, model[a1].Count); l1++)
-                        {
-                            for (var l2 = 1; l2 <= Math.Max(1, model[a2].Count); l2++)
-                            {
-                                concepts.Add(Concept((a1, l1), (a2, l2)));
-                                valueLabels.Add($"{LevelLabel(a1, l1)} x {LevelLabel(a2, l2)}");
-                                kept.Add((start, labels.Count - start));
-                            }
-                        }
+                        concepts.Add(Concept((a1, l1), (a2, l2)));
+                        kept.Add((start, labels.Count - start));
                     }
                 }
             }
@@ -106,11 +91,9 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
                 values.Add(new double[Count]);
                 values[values.Count - 1][Count - 1] = 1;
                 labels.Add("None");
-                valueLabels.Add("None");
             }
             ValueRows = values.ToArray();
             Labels = labels.ToArray();
-            ValueLabels = valueLabels.ToArray();
         }
 
         /// <summary>
@@ -206,7 +189,12 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
 
         private static double Dot(double[] x, double[] y)
         {
-            return x.Select((v, i) => v * y[i]).Sum();
+            var sum = 0.0;
+            for (var i = 0; i < x.Length; i++)
+            {
+                sum += x[i] * y[i];
+            }
+            return sum;
         }
 
         private bool IsCodedByLevel(int attribute)
@@ -227,7 +215,7 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
 
         private string LevelLabel(int attribute, int level)
         {
-            return _model[attribute].Count == 0 ? _model[attribute].Label : $"{_model[attribute].Label}: {_model[attribute][level - 1].Label}";
+            return $"{_model[attribute].Label}: {_model[attribute][level - 1].Label}";
         }
 
         /// <summary>

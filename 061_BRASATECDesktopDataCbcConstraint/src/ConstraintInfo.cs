@@ -24,7 +24,7 @@ namespace BRASATEC.Desktop.Data.Cbc.ConstraintInfo
             set
             {
                 _constraints.Clear();
-                _constraints.AddRange(value.Select(r => r.ToConstraint()));
+                _constraints.AddRange((value ?? new ConstraintRecord[0]).Select(r => r.ToConstraint()));
             }
         }
 
