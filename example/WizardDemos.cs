@@ -37,7 +37,8 @@ namespace BRASATEC.Example
         {
             using (var wizard = new CbcProjectWizard())
             {
-                wizard.OptionalImportExtensions = new[] { LegacyAttributeFileInfo.FileExtension };
+                // The companion files that the console's createproject reads beside a choice file.
+                wizard.OptionalImportExtensions = new[] { LegacyAttributeFileInfo.FileExtension, ".eff", ".con" };
                 wizard.Locale = CultureInfo.InvariantCulture;
                 if (ShowWizard(wizard, folder) != DialogResult.OK || wizard.OpenType != ProjectWizardOpenType.New)
                 {
