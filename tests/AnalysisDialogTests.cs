@@ -12,6 +12,7 @@ using BRASATEC.Analysis.Utilities.Providers.Draws.Dra;
 using BRASATEC.Analysis.Utilities.Providers.Individual.Hbu;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
 using BRASATEC.Data.Conjoint.Attributes.Core;
+using BRASATEC.Desktop.WinForms.Analysis.Cbc;
 using BRASATEC.Shared.OperationResult;
 using Xunit;
 
@@ -166,6 +167,17 @@ namespace BRASATEC.Tests
                 Assert.Equal(new[] { AttributeCodingMethod.Categorical, AttributeCodingMethod.Linear }, metaData.Model.AttributeCodingMethods);
                 Assert.True(metaData.Model.HasInteraction(0, 1));
                 Assert.Throws<FormatException>(() => new LegacyUtilityFileDataProvider(folder.Write("bad.hbu", "2 0 0\n2 Sideways Brand\n")));
+            }
+        }
+
+        [Fact]
+        public void Dialogs_Construct()
+        {
+            // The tie-draws dialog reads its description from its resources.
+            using (var tieDraws = new TieDrawsForm())
+            using (new UtilityCalibrateForm())
+            {
+                Assert.Contains("_tiedraws", tieDraws.Controls.Find("lblDescription", true).Single().Text);
             }
         }
 

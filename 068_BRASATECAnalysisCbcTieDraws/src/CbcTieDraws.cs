@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using BRASATEC.Analysis.Cbc.Constraints;
@@ -54,7 +55,7 @@ namespace BRASATEC.Analysis.Cbc.TieDraws
                 var labels = LegacyUtilityFileWriter.GetValueLabels(_model, _hasNone);
                 var ids = (await drawsProvider.GetRespondentIdsAsync(cancellationToken)).ToList();
                 using (var hbu = new LegacyUtilityFileWriter(strNewHBUFile, _model, _hasNone))
-                using (var csv = new CsvFileWriter(strNewCSVFile, cultureInfo))
+                using (var csv = new CsvFileWriter(strNewCSVFile, new UTF8Encoding(false), cultureInfo))
                 {
                     csv.WriteRecord(new object[] { "ID", "Fit" }.Concat(labels));
                     for (var r = 0; r < ids.Count; r++)
