@@ -18,22 +18,24 @@ namespace BRASATEC.Tests
         private static readonly string[] Quick = { "setburniniterations 300", "setsaveddraws 300", "setskiplog 150", "setrandomseed 5" };
 
         [Fact]
-        public void EstimatesRecoverThePartWorthsAndTheSeedRepeatsThem()
+        public void EstimatesRecoverThePartWorthsTheSeedRepeatsThemAndThePriorChangesThem()
         {
             using (var folder = new TempFolder())
             {
                 CbcHbStudy.Write(folder, 80);
                 File.WriteAllLines(folder.File("script.txt"), new[] { "createproject study.cho", "addinteraction 1 2", "setattributecodingmethod 3 Linear" }
-                    .Concat(Quick).Concat(new[] { "saveas study.cbchb", "estimateproject study.cbchb one", "estimateproject study.cbchb two", "exit" }));
+                    .Concat(Quick).Concat(new[] { "saveas study.cbchb", "estimateproject study.cbchb one", "estimateproject study.cbchb two",
+                        "setpriordegreesoffreedom 50", "saveas study.cbchb", "estimateproject study.cbchb three", "exit" }));
 
                 var output = CbcHbStudy.Start(folder, "/in:script.txt");
 
-                Assert.Contains("Iteration 600 of 600: RLH 0.", output);
+                Assert.Contains("Iteration 600/600: RLH 0.", output);
                 Assert.DoesNotContain("Error", output);
                 foreach (var file in new[] { "study.csv", "study.hbu", "study.png" })
                 {
                     Assert.Equal(File.ReadAllBytes(Path.Combine(folder.Path, "one", file)), File.ReadAllBytes(Path.Combine(folder.Path, "two", file)));
                 }
+                Assert.NotEqual(File.ReadAllText(Path.Combine(folder.Path, "one", "study.csv")), File.ReadAllText(Path.Combine(folder.Path, "three", "study.csv")));
                 var csv = CbcHbStudy.ReadCsv(Path.Combine(folder.Path, "one", "study.csv"));
                 Assert.Equal(new[] { "ID", "Fit", "Attribute 1: Level 1", "Attribute 1: Level 2", "Attribute 2: Level 1", "Attribute 2: Level 2", "Attribute 3",
                     "Attribute 1: Level 1 x Attribute 2: Level 1", "Attribute 1: Level 1 x Attribute 2: Level 2",

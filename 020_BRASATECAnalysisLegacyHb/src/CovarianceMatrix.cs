@@ -22,13 +22,11 @@ namespace BRASATEC.Analysis.LegacyHb
 		private int ietah;
 		private double dCache;
 		private double[] adCache;
-		private int priordegreesoffreedom;
 
 		public double[][] Covariances { get;  private set; }
         public double[][] InverseCovariances { get; private set; }
         public void Initialize(int varcount, int covariatecount, int respcount, ZigguratGaussianSampler normals, ICurrentBetas currentbetas, double[][] priorcovariances, int priordegreesoffreedom = 5)
 		{
-			this.priordegreesoffreedom = priordegreesoffreedom;
 			this.varcount = varcount;
 			this.covariatecount = covariatecount;
 			this.respcount = respcount;

@@ -161,7 +161,7 @@ namespace BRASATEC.Analysis.LegacyHb
                     if (iteration % SkipLog == 0)
                     {
                         progress?.Invoke(string.Format(CultureInfo.InvariantCulture,
-                            "Iteration {0} of {1}: RLH {2:0.000}, Pct. Cert. {3:0.000}, Avg. Var. {4:0.000}, Parameter RMS {5:0.000}",
+                            "Iteration {0}/{1}: RLH {2:0.000}, Pct. Cert. {3:0.000}, Avg. Var. {4:0.000}, RMS {5:0.000}",
                             iteration, total, Math.Exp(sumLogLikelihood / weights.Sum()), 1 - sumLogLikelihood / nullLogLikelihood,
                             Enumerable.Range(0, p).Average(j => covariance.Covariances[j][j]), Math.Sqrt(sumSquares / (n * p))));
                     }
