@@ -11,34 +11,10 @@ namespace BRASATEC.Tests
 {
     public class WinFormsCoreTests
     {
-        /// <summary>
-        /// Runs WinForms code on its own STA thread, as a program's UI thread is.
-        /// </summary>
-        private static void OnStaThread(Action action)
-        {
-            Exception error = null;
-            var thread = new Thread(() =>
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    error = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null)
-                throw new Exception("On the STA thread: " + error.Message, error);
-        }
-
         [Fact]
         public void FormsConstructWithTheirResources()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var palette = new PaletteForm { Color = "00FF00" })
                     Assert.Equal("00FF00", palette.Color);
@@ -63,7 +39,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void CheckingARadioPanelUnchecksItsSiblingsAndEnablesOnlyItsChildren()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var form = new Form())
                 {
@@ -96,7 +72,7 @@ namespace BRASATEC.Tests
             {
                 string data = folder.Write("data.csv", "a,b\n");
                 string text = folder.Write("data.txt", "a b\n");
-                OnStaThread(() =>
+                StaThread.Run(() =>
                 {
                     using (var browser = new FileBrowser { FileFilter = "Comma-separated values (*.csv)|*.csv", FileMustExist = true })
                     {
@@ -134,7 +110,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void ComboBoxHelperMakesTheValueTheSelectedValue()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var form = new Form())
                 {
@@ -151,7 +127,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void RecentFileViewTakesTheSelectedRecentFile()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var view = new RecentFileView { RecentFiles = new[] { "/data/a.cbchb", "/data/b.cbchb" } })
                 {
@@ -165,7 +141,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void AutoWrapLabelGrowsToItsWrappedText()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var label = new AutoWrapLabel { Width = 100, Text = "One" })
                 {
@@ -179,7 +155,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void NumberSettingGivesItsDefaultOutsideTheRange()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var setting = new NumberSetting { Min = 0, Max = 10, Default = 5, ErrorColor = Color.Red, TextColor = Color.Blue })
                 {
@@ -196,7 +172,7 @@ namespace BRASATEC.Tests
         [Fact]
         public void NumericTextBoxExtenderColoursAValueOutOfRange()
         {
-            OnStaThread(() =>
+            StaThread.Run(() =>
             {
                 using (var extender = new NumericTextBoxExtender())
                 using (var box = new TextBox { ForeColor = Color.Blue })

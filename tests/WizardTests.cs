@@ -129,27 +129,6 @@ namespace BRASATEC.Tests
                 browsers[i].FileName = files[i];
         }
 
-        private static void OnStaThread(Action action)
-        {
-            Exception error = null;
-            var thread = new Thread(() =>
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    error = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null)
-                throw new Exception("On the STA thread: " + error, error);
-        }
-
         [Fact]
         public void CbcWizardReturnsEachNewDataFileTab()
         {
@@ -160,7 +139,7 @@ namespace BRASATEC.Tests
                 var csv = folder.Write("choices.csv", ChoiceCsv);
                 var design = folder.Write("design.csv", "1,1,1,1,2\n1,1,2,0,0\n");
                 var responses = folder.Write("responses.csv", "1,1,2\n");
-                OnStaThread(() =>
+                StaThread.Run(() =>
                 {
                     // The default companion lists are empty: a .cho alone, nothing to import.
                     using (var wizard = new CbcProjectWizard())
@@ -213,7 +192,7 @@ namespace BRASATEC.Tests
             using (var folder = new TempFolder())
             {
                 var recent = new[] { folder.Write("a.cbchb", ""), folder.Write("b.cbchb", "") };
-                OnStaThread(() =>
+                StaThread.Run(() =>
                 {
                     foreach (var create in new Func<IWinFormsProjectWizard>[] { () => new CbcProjectWizard(), () => new CsvProjectWizard() })
                     {
@@ -245,7 +224,7 @@ namespace BRASATEC.Tests
             {
                 var data = folder.Write("data.csv", "ID,Q1\n1,3\n");
                 var demographics = folder.Write("demographics.csv", "ID,Age\n1,34\n");
-                OnStaThread(() =>
+                StaThread.Run(() =>
                 {
                     using (var wizard = new CsvProjectWizard { ShowDemographicsFile = true })
                     {
@@ -273,7 +252,7 @@ namespace BRASATEC.Tests
             using (var folder = new TempFolder())
             {
                 var file = folder.Write("prices.csv", "Name;Preis;Menge\nA;1,5;2\nB;2,25;3\n");
-                OnStaThread(() =>
+                StaThread.Run(() =>
                 {
                     Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
                     using (var editor = new CsvEditor())
