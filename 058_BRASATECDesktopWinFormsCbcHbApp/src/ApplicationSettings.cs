@@ -9,16 +9,16 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
     /// </summary>
     public class ApplicationSettings : IApplicationSettings
     {
-        public CultureInfo CurrentCulture { get; private set; } = CultureInfo.CurrentCulture;
+        public CultureInfo CurrentCulture { get; private set; } = CultureInfo.InvariantCulture;
 
         /// <summary>
-        /// Takes the culture named by the "Culture" key of the program's configuration file, or
-        /// the user's culture when there is none.
+        /// Takes the culture named by the "Culture" key of the program's configuration file, or the
+        /// invariant culture when there is none, as the scripts of the model explorer are written.
         /// </summary>
         public void Load()
         {
             var name = ConfigurationManager.AppSettings["Culture"];
-            CurrentCulture = string.IsNullOrEmpty(name) ? CultureInfo.CurrentCulture : CultureInfo.GetCultureInfo(name);
+            CurrentCulture = string.IsNullOrEmpty(name) ? CultureInfo.InvariantCulture : CultureInfo.GetCultureInfo(name);
         }
     }
 }
