@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using BRASATEC.Desktop.WinForms.Core;
 
@@ -12,11 +13,29 @@ namespace BRASATEC.Desktop.WinForms.Data.Cbc
         protected const string CsvFilter = "Comma-separated values (*.csv)|*.csv";
 
         private readonly TableLayoutPanel _table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1 };
+        private readonly List<FileBrowser> _browsers = new List<FileBrowser>();
 
         protected ChoiceFileView()
         {
             _table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             Controls.Add(_table);
+        }
+
+        /// <summary>
+        /// Raised when the name in the view's first file box changes.
+        /// </summary>
+        public event FileOperationHandler FileNameChanged
+        {
+            add { _browsers[0].FileNameChanged += value; }
+            remove { _browsers[0].FileNameChanged -= value; }
+        }
+
+        /// <summary>
+        /// The folder every file box of the view browses from.
+        /// </summary>
+        public string DefaultFolder
+        {
+            set { _browsers.ForEach(browser => browser.DefaultFolder = value); }
         }
 
         /// <summary>
@@ -41,7 +60,9 @@ namespace BRASATEC.Desktop.WinForms.Data.Cbc
         protected FileBrowser AddFileBrowser(string caption, string filter)
         {
             AddCaption(caption);
-            return AddRow(new FileBrowser { FileFilter = filter, FileMustExist = true, BrowseDialogTitle = caption });
+            var browser = AddRow(new FileBrowser { FileFilter = filter, FileMustExist = true, BrowseDialogTitle = caption });
+            _browsers.Add(browser);
+            return browser;
         }
 
         /// <summary>

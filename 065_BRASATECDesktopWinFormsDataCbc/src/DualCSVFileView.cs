@@ -23,24 +23,6 @@ namespace BRASATEC.Desktop.WinForms.Data.Cbc
             _cbNoneOption = AddCodeList("None option", SingleCSVFileView.NoneOptionNames);
         }
 
-        /// <summary>
-        /// Raised when the design file's name changes.
-        /// </summary>
-        public event FileOperationHandler FileNameChanged
-        {
-            add { _browserDesignFile.FileNameChanged += value; }
-            remove { _browserDesignFile.FileNameChanged -= value; }
-        }
-
-        public string DefaultFolder
-        {
-            set
-            {
-                _browserDesignFile.DefaultFolder = value;
-                _browserResponseFile.DefaultFolder = value;
-            }
-        }
-
         public string DesignFile => _browserDesignFile.FileName;
 
         public string ResponseFile => _browserResponseFile.FileName;

@@ -25,17 +25,6 @@ namespace BRASATEC.Desktop.WinForms.Data.Cbc
             _lstImportFiles.ItemCheck += ImportFiles_ItemCheck;
         }
 
-        public event FileOperationHandler FileNameChanged
-        {
-            add { _browserDataFile.FileNameChanged += value; }
-            remove { _browserDataFile.FileNameChanged -= value; }
-        }
-
-        public string DefaultFolder
-        {
-            set { _browserDataFile.DefaultFolder = value; }
-        }
-
         public string DataFile => _browserDataFile.FileName;
 
         public bool IsValidDataFile => _browserDataFile.IsValid;

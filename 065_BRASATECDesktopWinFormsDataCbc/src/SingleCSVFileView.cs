@@ -31,17 +31,6 @@ namespace BRASATEC.Desktop.WinForms.Data.Cbc
         /// </summary>
         internal static readonly string[] NoneOptionNames = { "No none concept", "A none concept (levels all 0)", "Dual-response none" };
 
-        public event FileOperationHandler FileNameChanged
-        {
-            add { _browserDataFile.FileNameChanged += value; }
-            remove { _browserDataFile.FileNameChanged -= value; }
-        }
-
-        public string DefaultFolder
-        {
-            set { _browserDataFile.DefaultFolder = value; }
-        }
-
         public string DataFile => _browserDataFile.FileName;
 
         public bool IsValidDataFile => _browserDataFile.IsValid;
