@@ -215,6 +215,23 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
+        public void StartupWindowIsAtTheRootWhereAppXamlLooks()
+        {
+            // App.xaml starts "MainWindow.xaml", resolved against the application root.
+            var assembly = typeof(ProjectViewModel).Assembly;
+            using (var resources = new System.Resources.ResourceReader(assembly.GetManifestResourceStream("ModelExplorer.g.resources")))
+            {
+                var names = new List<string>();
+                var entry = resources.GetEnumerator();
+                while (entry.MoveNext())
+                {
+                    names.Add((string)entry.Key);
+                }
+                Assert.Equal(new[] { "mainwindow.baml" }, names);
+            }
+        }
+
+        [Fact]
         public void ViewModelSavedOnCloseComesBackOnLoad()
         {
             var viewmodel = new ProjectViewModel { InputFile = "/data/study.cho", SameSampleSize = false, SampleSize = 40, PriorVariances = "0.5, 1.0", Seed = 9, RunHB = false };
