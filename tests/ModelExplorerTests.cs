@@ -221,13 +221,7 @@ namespace BRASATEC.Tests
             var assembly = typeof(ProjectViewModel).Assembly;
             using (var resources = new System.Resources.ResourceReader(assembly.GetManifestResourceStream("ModelExplorer.g.resources")))
             {
-                var names = new List<string>();
-                var entry = resources.GetEnumerator();
-                while (entry.MoveNext())
-                {
-                    names.Add((string)entry.Key);
-                }
-                Assert.Equal(new[] { "mainwindow.baml" }, names);
+                Assert.Equal(new[] { "mainwindow.baml" }, resources.Cast<System.Collections.DictionaryEntry>().Select(entry => (string)entry.Key));
             }
         }
 
