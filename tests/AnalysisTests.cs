@@ -114,6 +114,26 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
+        public void NoneStudyTasksCloseTheGapOfTheNoneConceptOrHaveNone()
+        {
+            // A none study's task without a none concept fills slots 1..n.
+            var choice = new CbcRespondent { ID = "1" };
+            choice.AddTask(new CbcChoiceTask { Concepts = new[] { new[] { 1.0 }, new[] { 2.0 } }, Responses = new[] { 0, 1.0 } });
+            var counter = new CbcBucketCounter(CbcChoiceTaskResponseType.Choice, CbcChoiceTaskNoneOption.None, null);
+            counter.Tally(choice);
+            Assert.Equal(new[] { 0, 0, 1.0 }, counter.ConceptChosen);
+
+            // With none first, the best and worst of concepts 2 and 3 go to slots 1 and 2, as in
+            // the choice counts.
+            var bestWorst = new CbcRespondent { ID = "2" };
+            bestWorst.AddTask(new CbcChoiceTask { Concepts = new[] { new[] { 0.0 }, new[] { 1.0 }, new[] { 2.0 } }, Responses = new[] { 0, 1.0, -1 }, NoneConceptIndex = 0 });
+            counter = new CbcBucketCounter(CbcChoiceTaskResponseType.BestWorst, CbcChoiceTaskNoneOption.None, null);
+            counter.Tally(bestWorst);
+            Assert.Equal(new[] { 0, 1.0, 0 }, counter.ConceptChosenBest);
+            Assert.Equal(new[] { 0, 0, 1.0 }, counter.ConceptChosenWorst);
+        }
+
+        [Fact]
         public void DualResponseDataCountsEachFollowUpAnswer()
         {
             var counter = Count(Dual, CbcChoiceTaskResponseType.Choice);
@@ -279,6 +299,12 @@ namespace BRASATEC.Tests
                 Assert.Equal(2, list.Count);
                 Assert.Equal(new[] { 20.0, 21 }, list[1].Values);
                 Assert.Throws<IndexOutOfRangeException>(() => list[2]);
+            }
+
+            // The lists' cache gives the default value for a key it does not hold.
+            using (var cache = new Cache<int, double>(RespondentList<Record>.CacheSize))
+            {
+                Assert.Equal(0.0, cache[5]);
             }
         }
 

@@ -140,6 +140,22 @@ namespace BRASATEC.Tests
         }
 
         [Fact]
+        public void NumbersAreTypedInTheCultureTheConfigurationNames()
+        {
+            using (var folder = new TempFolder())
+            {
+                foreach (var file in Directory.GetFiles(Path.GetDirectoryName(typeof(CbcHbStudy).Assembly.Location)))
+                {
+                    File.Copy(file, folder.File(Path.GetFileName(file)));
+                }
+                var config = folder.File("CBCHBCon.exe.config");
+                File.WriteAllText(config, File.ReadAllText(config).Replace("</startup>", "</startup><appSettings><add key=\"Culture\" value=\"de-DE\" /></appSettings>"));
+
+                Assert.Equal(30.5, RunAndLoad(folder, "setattributelevelvalue 3 3 30,5").Attributes[2].Levels[2].Value);
+            }
+        }
+
+        [Fact]
         public void HelpRunRemAndExitWork()
         {
             using (var folder = new TempFolder())
@@ -152,7 +168,8 @@ namespace BRASATEC.Tests
                 Assert.Single(Regex.Matches(log, "Usage:"));
                 Assert.DoesNotContain("Error", log);
                 Assert.EndsWith("CBCHB> exit", log.TrimEnd());
-                Assert.Contains("/estimate:\"d:\\studies\\project.cbchb\"", CbcHbStudy.Start(folder, "/?"));
+                Assert.Contains("/estimate:\"d:\\studies\\project.cbchb\"", CbcHbStudy.Start(folder, "/out:usage.txt /?"));
+                Assert.Contains("Usage:", File.ReadAllText(folder.File("usage.txt")));
             }
         }
 
@@ -162,8 +179,9 @@ namespace BRASATEC.Tests
             using (var folder = new TempFolder())
             {
                 CbcHbStudy.Write(folder, 3);
+                // The script has no exit: the program ends at the end of its input.
                 var log = CbcHbStudy.Run(folder, "setburniniterations 10", "createproject nothere.cho", "createproject study.cho",
-                    "setvariablecoding Foo", "setskipdraws ten", "setattributelabel 4 Fourth", "addlevelconstraint 1 1 4", "frobnicate", "saveas study.cbchb", "exit");
+                    "setvariablecoding Foo", "setskipdraws ten", "setattributelabel 4 Fourth", "addlevelconstraint 1 1 4", "frobnicate", "saveas study.cbchb");
 
                 Assert.Equal(new[]
                 {

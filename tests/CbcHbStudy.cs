@@ -66,11 +66,13 @@ namespace BRASATEC.Tests
         }
 
         /// <summary>
-        /// Runs CBCHBCon.exe in the folder with its input at its end and returns what it printed.
+        /// Runs CBCHBCon.exe (the folder's own copy, if it holds one) in the folder with its input at
+        /// its end and returns what it printed.
         /// </summary>
         public static string Start(TempFolder folder, string arguments)
         {
-            var info = new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(typeof(CbcHbStudy).Assembly.Location), "CBCHBCon.exe"), arguments)
+            var exe = File.Exists(folder.File("CBCHBCon.exe")) ? folder.File("CBCHBCon.exe") : Path.Combine(Path.GetDirectoryName(typeof(CbcHbStudy).Assembly.Location), "CBCHBCon.exe");
+            var info = new ProcessStartInfo(exe, arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -84,9 +86,13 @@ namespace BRASATEC.Tests
             {
                 process.StandardInput.Close();
                 var errors = process.StandardError.ReadToEndAsync();
-                var output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return output + errors.Result;
+                var output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(60000))
+                {
+                    process.Kill();
+                    throw new TimeoutException("CBCHBCon.exe did not end at the end of its input.");
+                }
+                return output.Result + errors.Result;
             }
         }
 

@@ -61,6 +61,12 @@ namespace BRASATEC.Tests
                 Assert.Equal(new[] { "Variable1", "Variable2" }, demographics.VariableLabels);
                 Assert.Contains("does not contain labels", DemographicFile.Analyze(file, CultureInfo.InvariantCulture, CancellationToken.None));
                 Assert.Equal(new[] { "Variable1", "Variable2" }, Data(file).DemographicLabels);
+
+                // Text IDs, exponents and blank values still make a data row, not a header.
+                file = folder.Write("text.csv", "r1,3.4e1,\nr2,41,3\n");
+                demographics = DemographicFile.Open(file, CultureInfo.InvariantCulture, CancellationToken.None);
+                Assert.Equal((false, 2), (demographics.HasLabels, demographics.NumRespondents));
+                Assert.Equal(new[] { "Variable1", "Variable2" }, Data(file).DemographicLabels);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BRASATEC.Analysis.Cbc.Constraints;
 using BRASATEC.Analysis.Utilities.Providers.Individual.Csv;
@@ -164,6 +165,7 @@ namespace BRASATEC.Tests
                 Assert.Equal(new[] { 0, 0 }, levelCounts);
                 Assert.Equal(new[] { AttributeCodingMethod.Continuous, AttributeCodingMethod.Continuous }, codings);
                 Assert.True(LegacyChoiceFileReader.IsMaxDiffData(folder.Write("y.cho", "1 0 1 1 0\n2 1\n-1\n0.5\n1 0\n")));
+                Assert.False(LegacyChoiceFileReader.IsMaxDiffData(folder.Write("none.cho", "")));
             }
         }
 
@@ -190,6 +192,9 @@ namespace BRASATEC.Tests
                 Assert.Equal(new[] { 0 }, reader.ConditionalPriceTable.Sources);
                 Assert.Equal("$10", reader.ConditionalPriceTable[1]);
                 Assert.Equal("$12", reader.ConditionalPriceTable[2]);
+
+                // Blank lines before the first label start no attribute.
+                Assert.Equal(new[] { "A", "B" }, new LegacyAttributeFileReader(folder.Write("b.att", "\n\nA\n\nB\n")).AttributeTable.Single().Select(l => l.Label));
             }
         }
 
@@ -422,6 +427,15 @@ namespace BRASATEC.Tests
             {
                 var error = Assert.ThrowsAny<Exception>(() => new CsvFileIndividualUtilitiesProvider(folder.Write("u.csv", text), CultureInfo.InvariantCulture));
                 Assert.Contains(message, error.Message);
+            }
+        }
+
+        [Fact]
+        public void UtilitiesCsvLoadStopsAsCanceledWhenCanceled()
+        {
+            using (var folder = new TempFolder())
+            {
+                Assert.Throws<OperationCanceledException>(() => new CsvFileIndividualUtilitiesProvider(folder.Write("u.csv", "1,0.8,0.5\n"), CultureInfo.InvariantCulture, new CancellationToken(true)));
             }
         }
 

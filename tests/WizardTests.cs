@@ -243,7 +243,7 @@ namespace BRASATEC.Tests
         }
 
         /// <summary>
-        /// A file with decimal commas loads as numbers and an edit is saved in the file's culture,
+        /// A file with decimal commas loads as numbers and edits are saved in the file's culture,
         /// whatever the thread's culture.
         /// </summary>
         [Fact]
@@ -262,10 +262,12 @@ namespace BRASATEC.Tests
                         Assert.Equal("Preis", grid.Columns[1].Name);
                         Assert.Equal(1.5, grid[1, 0].Value);
                         grid[1, 1].Value = 3.75;
+                        grid[0, 1].Value = "B;C";
                         typeof(CsvEditor).GetMethod("SaveFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
                     }
                 });
-                Assert.Equal(new[] { "Name;Preis;Menge", "A;1,5;2", "B;3,75;3" }, File.ReadAllLines(file));
+                // A text holding the separator is quoted, so the row keeps its three fields.
+                Assert.Equal(new[] { "Name;Preis;Menge", "A;1,5;2", "\"B;C\";3,75;3" }, File.ReadAllLines(file));
             }
         }
     }

@@ -104,9 +104,21 @@ public class CsvFileIndividualUtilitiesProvider :
         {
             throw new IOException($"The file '{strFile}' could not be opened.  It may be open in another application.", e);
         }
+        catch (System.OperationCanceledException)
+        {
+            throw;
+        }
         catch (System.Exception e)
         {
             throw new System.Exception($"An error occurred reading the utility file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {e.Message}");
+        }
+        finally
+        {
+            // A failed or canceled load is never disposed, so its temporary file goes here.
+            if (_mmf is null && File.Exists(_mmfFileName))
+            {
+                File.Delete(_mmfFileName);
+            }
         }
     }
 

@@ -63,6 +63,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 					{
 						// Quotes are stripped from the path. An existing log file is overwritten
 						// rather than appended to, and the log is written as UTF-8.
+						_writer?.Close();
 						_writer = new StreamWriter(arg.Substring(5).Replace("\"", ""), false, Encoding.UTF8);
 						_writer.WriteLine("CBC/HB Command Interpreter v{0}", GetVersion());
 					}
@@ -87,6 +88,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 						Program.WriteLine();
 						Program.WriteLine("For more information about interpreter commands, please see Appendix N");
 						Program.WriteLine("in the documentation.");
+						_writer?.Close();
 						return;
 					}
 					else if (arg.StartsWith("/in:", true, null))

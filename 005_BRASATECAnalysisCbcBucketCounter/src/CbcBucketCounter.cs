@@ -417,10 +417,10 @@ public class CbcBucketCounter
 
         int length = task.NumConcepts;
 
-        // The length, without + 1, is enough here. One of the n concepts is 'None' and goes to
-        // slot 0, so the other n - 1 concepts fill slots 1 to n - 1. With 4 concepts including
-        // 'None', slots 0 to 3 are used.
-        ExtendLength(ref _conceptChosen, length);
+        // When one of the n concepts is 'None' it goes to slot 0, so the other n - 1 concepts fill
+        // slots 1 to n - 1. With 4 concepts including 'None', slots 0 to 3 are used. A task
+        // without 'None' fills slots 1 to n.
+        ExtendLength(ref _conceptChosen, task.NoneConceptIndex > -1 ? length : length + 1);
 
         double sum = task.Responses.Sum();
 
@@ -512,9 +512,10 @@ public class CbcBucketCounter
         {
             int length = task.NumConcepts;
 
-            // When the task has a 'None' concept, its choice goes to slot 0 and other concepts go
-            // to their position + 1.
-            ExtendLength(ref _conceptChosenBest, length);
+            // When the task has a 'None' concept, its choice goes to slot 0 and other concepts close
+            // the gap it leaves, as in TallyNone. Without 'None' they go to their position + 1.
+            int noneIndex = task.NoneConceptIndex > -1 ? task.NoneConceptIndex : length;
+            ExtendLength(ref _conceptChosenBest, noneIndex < length ? length : length + 1);
 
             int indexBest = task.Responses.IndexOf(r => r == 1.0);
 
@@ -526,11 +527,11 @@ public class CbcBucketCounter
                 }
                 else
                 {
-                    _conceptChosenBest[indexBest + 1] += 1.0;
+                    _conceptChosenBest[indexBest < noneIndex ? indexBest + 1 : indexBest] += 1.0;
                 }
             }
 
-            ExtendLength(ref _conceptChosenWorst, length);
+            ExtendLength(ref _conceptChosenWorst, noneIndex < length ? length : length + 1);
 
             int indexWorst = task.Responses.IndexOf(r => r == -1.0);
 
@@ -542,7 +543,7 @@ public class CbcBucketCounter
                 }
                 else
                 {
-                    _conceptChosenWorst[indexWorst + 1] += 1.0;
+                    _conceptChosenWorst[indexWorst < noneIndex ? indexWorst + 1 : indexWorst] += 1.0;
                 }
             }
         }

@@ -55,7 +55,7 @@ namespace BRASATEC.Desktop.WinForms.Core
       {
          // The dialog opens on the current font. If the user cancels, the font and the text stay
          // unchanged.
-         FontDialog fntDlg = new FontDialog()
+         using FontDialog fntDlg = new FontDialog()
          {
             Font = lblFont.Font
          };

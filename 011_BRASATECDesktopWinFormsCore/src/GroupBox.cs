@@ -39,7 +39,8 @@ namespace BRASATEC.Desktop.WinForms.Core
          base.OnPaint(e);
          // Covers everything the base class painted, so the standard frame appears only when
          // DrawBox asks for it.
-         e.Graphics.FillRectangle(new SolidBrush(this.BackColor), this.ClientRectangle);
+         using var backBrush = new SolidBrush(this.BackColor);
+         e.Graphics.FillRectangle(backBrush, this.ClientRectangle);
 
          // Smooth the drawing of the box
          SmoothingMode sm = e.Graphics.SmoothingMode;
@@ -64,9 +65,10 @@ namespace BRASATEC.Desktop.WinForms.Core
              .MeasureString(this.Text, this.Font).Width));
          // Erases a 2 px strip of the frame's top edge under the caption, one pixel wider than the
          // text, so the caption does not sit on the line.
-         e.Graphics.FillRectangle(new SolidBrush(this.BackColor), x, rctDraw.Y, width + 1, 2);
+         e.Graphics.FillRectangle(backBrush, x, rctDraw.Y, width + 1, 2);
 
-         e.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), x, 0);
+         using (var textBrush = new SolidBrush(this.ForeColor))
+            e.Graphics.DrawString(this.Text, this.Font, textBrush, x, 0);
 
          // Return the text to normal smoothing mode.
          e.Graphics.SmoothingMode = sm;

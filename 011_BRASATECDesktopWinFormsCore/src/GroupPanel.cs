@@ -69,6 +69,7 @@ namespace BRASATEC.Desktop.WinForms.Core
             if (_showClose != value)
             {
                _showClose = value;
+               PositionGlyphs();
                this.Invalidate();
             }
          }
@@ -242,14 +243,16 @@ namespace BRASATEC.Desktop.WinForms.Core
          int HeaderBarHeight = Convert.ToInt32(CollapsedHeaderHeight * DPI);
 
          // Background
-         g.FillRectangle(new SolidBrush(this.BackColor), this.ClientRectangle);
+         using (var brush = new SolidBrush(this.BackColor))
+            g.FillRectangle(brush, this.ClientRectangle);
 
          // Header Bar
          Rectangle rect = new Rectangle(0, 0, this.ClientRectangle.Width, HeaderBarHeight);
-         g.FillRectangle(new SolidBrush(this.HeaderBarColor), rect);
+         using (var brush = new SolidBrush(this.HeaderBarColor))
+            g.FillRectangle(brush, rect);
 
          // Header Label
-         StringFormat format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+         using StringFormat format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
          // The caption is a single line starting 5 px in, centred vertically and trimmed with an
          // ellipsis. The glyphs are painted over it afterwards.
          g.DrawString(Text, Font, SystemBrushes.ControlText, new RectangleF(5, 0, ClientRectangle.Width - 5, HeaderBarHeight), format);
@@ -306,6 +309,13 @@ namespace BRASATEC.Desktop.WinForms.Core
       #endregion
 
       #region Overrides
+
+      protected override void Dispose(bool disposing)
+      {
+         if (disposing)
+            _tip.Dispose();
+         base.Dispose(disposing);
+      }
 
       #region Private Methods
 
@@ -385,7 +395,8 @@ namespace BRASATEC.Desktop.WinForms.Core
       /// </summary>
       private void PositionGlyphs()
       {
-         float DPI = CreateGraphics().DpiX / 96;
+         using Graphics graphics = CreateGraphics();
+         float DPI = graphics.DpiX / 96;
          // The X position is not DPI-scaled, but the size is. At 96 DPI with a client width of
          // 350, close is (326,2,16,16) and help is (302,2,16,16).
          _closeBounds = new Rectangle(ClientSize.Width - 24, 2, Convert.ToInt32(16 * DPI), Convert.ToInt32(16 * DPI));

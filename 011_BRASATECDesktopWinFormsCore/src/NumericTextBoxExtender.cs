@@ -310,5 +310,12 @@ namespace BRASATEC.Desktop.WinForms.Core
         {
             get { return (EnsurePropertiesExist(box)); }
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _toolTip.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

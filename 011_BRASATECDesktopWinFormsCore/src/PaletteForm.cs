@@ -63,7 +63,7 @@ public partial class PaletteForm : Form
 
     private void btMoreColors_Click(object? sender, EventArgs e)
     {
-        ColorDialog dialog = new ColorDialog();
+        using ColorDialog dialog = new ColorDialog();
         string customColor = txtCustomColor!.Text.Trim();
         // The dialog is seeded only from valid, non-empty text. Otherwise it opens with its own
         // default color, not fully expanded.

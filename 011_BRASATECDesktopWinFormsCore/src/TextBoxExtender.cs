@@ -145,12 +145,20 @@ namespace BRASATEC.Desktop.WinForms.Core
                 }
                 else
                 {
-                    // Restores on every valid change, so the cached colour replaces any ForeColor
-                    // set elsewhere in the meantime.
-                    box.ForeColor = properties.ForeColorCache;
+                    // Restores the cached colour only over the error colour, so a ForeColor set
+                    // while the text was valid is kept.
+                    if (box.ForeColor == properties.ErrorColor)
+                        box.ForeColor = properties.ForeColorCache;
                     _toolTip.SetToolTip(box, String.Empty);
                 }
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _toolTip.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

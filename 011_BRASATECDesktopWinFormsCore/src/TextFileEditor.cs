@@ -151,10 +151,15 @@ namespace BRASATEC.Desktop.WinForms.Core
         {
             this.Cursor = Cursors.WaitCursor;
 
-            richText.SaveFile(_strDataFile, System.Windows.Forms.RichTextBoxStreamType.PlainText);
-            _bNeedsSave = false;
-
-            this.Cursor = Cursors.Default;
+            try
+            {
+                richText.SaveFile(_strDataFile, System.Windows.Forms.RichTextBoxStreamType.PlainText);
+                _bNeedsSave = false;
+            }
+            finally
+            {
+                this.Cursor = Cursors.Default;
+            }
         }
 
         private void MenuFileClose_Click(object sender, System.EventArgs e)

@@ -44,7 +44,7 @@ namespace BRASATEC.Desktop.WinForms.Core
 
         private void MenuItemSave_Click(object sender, System.EventArgs e)
         {
-            var save = new SaveFileDialog
+            using var save = new SaveFileDialog
             {
                 Title = "Save Report",
                 Filter = "Text (*.txt)|*.txt",
@@ -57,13 +57,22 @@ namespace BRASATEC.Desktop.WinForms.Core
                 this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
                 // Overwrites the chosen file as UTF-8, which StreamWriter writes with a byte order
-                // mark.
-                using (StreamWriter writer = new StreamWriter(save.FileName, false, Encoding.UTF8))
+                // mark. A file that cannot be written is reported and the report stays open.
+                try
                 {
-                    writer.Write(rtbReport.Text);
+                    using (StreamWriter writer = new StreamWriter(save.FileName, false, Encoding.UTF8))
+                    {
+                        writer.Write(rtbReport.Text);
+                    }
                 }
-
-                this.Cursor = System.Windows.Forms.Cursors.Default;
+                catch (Exception err)
+                {
+                    MessageBox.Show(err.Message, "Save Report", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                }
+                finally
+                {
+                    this.Cursor = System.Windows.Forms.Cursors.Default;
+                }
             }
         }
 

@@ -20,8 +20,8 @@ namespace BRASATEC.Analysis.Legacy.RespondentList {
         public TValue this[TKey k] {
             get {
                 // Keys are strings, so a missing key gives null, which the indexer returns as the
-                // cast default.
-                return (TValue)this._cache.Get(Convert.ToString(k));
+                // default value of TValue.
+                return this._cache.Get(Convert.ToString(k)) is TValue v ? v : default(TValue);
             }
         }
 

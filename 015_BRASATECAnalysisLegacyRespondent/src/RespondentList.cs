@@ -66,8 +66,10 @@ namespace BRASATEC.Analysis.Legacy.RespondentList {
                         throw new Exception("The respondent list has not been created.");
                     }
                     // Mapping uses the file length at close time, so the view covers exactly the
-                    // bytes written; a zero-length file has nothing to map.
-                    this._mmf = MemoryMappedFile.CreateFromFile(this._fileName, FileMode.Open, Guid.NewGuid().ToString(), new FileInfo(this._fileName).Length, MemoryMappedFileAccess.Read);
+                    // bytes written; a zero-length file has nothing to map and the list stays empty.
+                    if (new FileInfo(this._fileName).Length > 0) {
+                        this._mmf = MemoryMappedFile.CreateFromFile(this._fileName, FileMode.Open, Guid.NewGuid().ToString(), new FileInfo(this._fileName).Length, MemoryMappedFileAccess.Read);
+                    }
                 }
             });
         }

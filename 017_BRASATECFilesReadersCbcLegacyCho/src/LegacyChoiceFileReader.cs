@@ -321,7 +321,7 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 					{
 						throw new Exception(string.Format("The time {0} on line {1}, position {2} is not valid.", strChosenTime, _datafile.Line, _datafile.Token));
 					}
-					task.ResponseTime = Convert.ToInt32(strChosenTime, CultureInfo.InvariantCulture);
+					task.ResponseTime = Convert.ToInt32(Convert.ToDouble(strChosenTime, CultureInfo.InvariantCulture));
 
 					// Now skip any other responses (if there are more)
 					for (var i = 1; i < numAttributes2; i++)
@@ -357,7 +357,7 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 						{
 							throw new Exception(string.Format("The dual resposne time {0} on line {1}, position {2} is not valid.", strDualResponseTime, _datafile.Line, _datafile.Token));
 						}
-						task.DualResponseTime = Convert.ToInt32(strDualResponseTime, CultureInfo.InvariantCulture);
+						task.DualResponseTime = Convert.ToInt32(Convert.ToDouble(strDualResponseTime, CultureInfo.InvariantCulture));
 					}
 				}
 
@@ -629,7 +629,8 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 				}
 			}
 
-			return attributeCodings.All(x => x == AttributeCodingMethod.Continuous);
+			// A file without respondents has no codings and is not MaxDiff data.
+			return attributeCodings != null && attributeCodings.All(x => x == AttributeCodingMethod.Continuous);
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
                             // very simple and inaccurate rule:  if there 
                             // are labels, then all fields are text. 
                             if (((str.Trim().Length > 0))
-                                && !double.TryParse(str, out _))
+                                && !double.TryParse(str, NumberStyles.Number, locale, out _))
                             {
                                 _bContainsLabels = true;
                                 break;
@@ -174,11 +174,20 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
             // The loaded file is overwritten in full.
             using (var fileWriter = new StreamWriter(_strDataFile, false, _encoding))
             {
+                // A field holding the separator, a quote or a line break is quoted, with its quotes
+                // doubled, so it reads back as one field.
+                string Field(object value)
+                {
+                    string text = Convert.ToString(value, _locale);
+                    return (text.Contains(_locale.TextInfo.ListSeparator) || text.IndexOfAny(new[] { '"', '\r', '\n' }) >= 0)
+                        ? "\"" + text.Replace("\"", "\"\"") + "\"" : text;
+                }
+
                 if ((_bContainsLabels) && (viewData.ColumnCount >= 1))
                 {
-                    fileWriter.Write(viewData.Columns[0].Name);
+                    fileWriter.Write(Field(viewData.Columns[0].Name));
                     for (int i = 1; i < viewData.ColumnCount; i++)
-                        fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, viewData.Columns[i].Name);
+                        fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, Field(viewData.Columns[i].Name));
                     fileWriter.WriteLine();
                 }
 
@@ -201,9 +210,9 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
 
                     for (int r = 0; r < nRows; r++)
                     {
-                        fileWriter.Write(Convert.ToString(viewData[0, r].Value, _locale));
+                        fileWriter.Write(Field(viewData[0, r].Value));
                         for (int c = 1; c < viewData.ColumnCount; c++)
-                            fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, Convert.ToString(viewData[c, r].Value, _locale));
+                            fileWriter.Write("{0}{1}", _locale.TextInfo.ListSeparator, Field(viewData[c, r].Value));
                         fileWriter.WriteLine();
                     }
                 }

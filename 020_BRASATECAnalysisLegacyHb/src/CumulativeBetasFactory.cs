@@ -14,9 +14,8 @@ namespace BRASATEC.Analysis.LegacyHb
         public static ICumulativeBetas Create(int iNumResps, int iNumBetas)
         {
             // Same record size as MMFList: 4-byte count, 8-byte fit, then sums of betas and
-            // squared betas. This product is int arithmetic and can overflow before widening to
-            // long.
-            long iSize = iNumResps * (4 + iNumBetas * 2 * 8 + 8);
+            // squared betas. The product is taken in long so that large studies do not overflow.
+            long iSize = (long)iNumResps * (4 + iNumBetas * 2 * 8 + 8);
             if (iSize > Threshold)
             {
                 return new MMFList(iNumResps, iNumBetas);
@@ -68,7 +67,7 @@ namespace BRASATEC.Analysis.LegacyHb
                 this.adTemp = new double[this.iNumBetas];
 
                 //Create an empty memory mapped file large enough for all records
-                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), this.iNumRespondents * iRecordLength, MemoryMappedFileAccess.ReadWrite);
+                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), (long)this.iNumRespondents * iRecordLength, MemoryMappedFileAccess.ReadWrite);
             }
             /// <summary>
             /// Returns sums divided by draw count. A record never added to has count 0, which gives
@@ -79,7 +78,7 @@ namespace BRASATEC.Analysis.LegacyHb
                 // create view accessor over the record at idx
                 // a single Get() result will therefore always fully be encapsulated
                 // reading outside this threshold will throw an exception
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * iRecordLength, iRecordLength, MemoryMappedFileAccess.Read))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * iRecordLength, iRecordLength, MemoryMappedFileAccess.Read))
                 {
                     int iDrawCount = accessor.ReadInt32(iCountIdx);
                     dFit = accessor.ReadDouble(iFitIdx) / iDrawCount;
@@ -97,7 +96,7 @@ namespace BRASATEC.Analysis.LegacyHb
             /// </summary>
             public void Add(int idx, double dFit, double[] adBeta, bool bInitialize = false)
             {
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * iRecordLength, iRecordLength, MemoryMappedFileAccess.ReadWrite))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * iRecordLength, iRecordLength, MemoryMappedFileAccess.ReadWrite))
                 {
                     if (bInitialize)
                     {

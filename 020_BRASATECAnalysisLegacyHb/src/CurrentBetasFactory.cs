@@ -13,9 +13,8 @@ namespace BRASATEC.Analysis.LegacyHb
 
         public static ICurrentBetas Create(int iNumResps, int iNumCovariates, int iNumBetas)
         {
-            // This int product is widened only after it is computed, so very large studies can
-            // overflow it.
-            long iSize = iNumResps * ((iNumCovariates * 8) + (iNumBetas * 8) + 8);
+            // The product is taken in long so that very large studies do not overflow it.
+            long iSize = (long)iNumResps * ((iNumCovariates * 8) + (iNumBetas * 8) + 8);
             if (iSize > Threshold)
             {
                 return new MMFList(iNumResps, iNumCovariates, iNumBetas);
@@ -56,7 +55,7 @@ namespace BRASATEC.Analysis.LegacyHb
                 iBetaArrayIdx = 8 + this.iNumCovariates * 8;
 
                 //Create an empty memory mapped file large enough for all records
-                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), this.iNumRespondents * this.iRecordLength, MemoryMappedFileAccess.ReadWrite);
+                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), (long)this.iNumRespondents * this.iRecordLength, MemoryMappedFileAccess.ReadWrite);
             }
 
             /// <summary>
@@ -64,7 +63,7 @@ namespace BRASATEC.Analysis.LegacyHb
             /// </summary>
             public void Get(int idx, ref double dLogLikelihood, ref double[] adZ, ref double[] adBeta)
             {
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Read))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Read))
                 {
                     dLogLikelihood = accessor.ReadDouble(LogLikelihoodIdx);
                     accessor.ReadArray(ZArrayIdx, adZ, 0, this.iNumCovariates);
@@ -73,7 +72,7 @@ namespace BRASATEC.Analysis.LegacyHb
             }
             public void Get(int idx, ref double[] adZ, ref double[] adBeta)
             {
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Read))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Read))
                 {
                     accessor.ReadArray(ZArrayIdx, adZ, 0, this.iNumCovariates);
                     accessor.ReadArray(iBetaArrayIdx, adBeta, 0, this.iNumBetas);
@@ -81,7 +80,7 @@ namespace BRASATEC.Analysis.LegacyHb
             }
             public void Set(int idx, double dLogLikelihood, double[] adZ, double[] adBeta)
             {
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Write))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Write))
                 {
                     accessor.Write(LogLikelihoodIdx, dLogLikelihood);
                     accessor.WriteArray<double>(ZArrayIdx, adZ, 0, this.iNumCovariates);
@@ -93,7 +92,7 @@ namespace BRASATEC.Analysis.LegacyHb
             /// </summary>
             public void Set(int idx, double dLogLikelihood, double[] adBeta)
             {
-                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Write))
+                using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor((long)idx * this.iRecordLength, this.iRecordLength, MemoryMappedFileAccess.Write))
                 {
                     accessor.Write(LogLikelihoodIdx, dLogLikelihood);
                     accessor.WriteArray<double>(iBetaArrayIdx, adBeta, 0, this.iNumBetas);

@@ -58,7 +58,7 @@ namespace BRASATEC.Shared.SpecializedCollections
                 () =>
                 {
                     // The mapping is created once, when the writer closes, read-only and sized to
-                    // the finished file.
+                    // the finished file; an empty file has nothing to map and the list stays empty.
                     if (_mmf == null)
                     {
                         if (!File.Exists(_fileName))
@@ -66,9 +66,12 @@ namespace BRASATEC.Shared.SpecializedCollections
                             throw new Exception("The file has not been created.");
                         }
 
-                        _mmf = MemoryMappedFile.CreateFromFile(_fileName, FileMode.Open,
-                            Guid.NewGuid().ToString(), new FileInfo(_fileName).Length,
-                            MemoryMappedFileAccess.Read);
+                        if (new FileInfo(_fileName).Length > 0)
+                        {
+                            _mmf = MemoryMappedFile.CreateFromFile(_fileName, FileMode.Open,
+                                Guid.NewGuid().ToString(), new FileInfo(_fileName).Length,
+                                MemoryMappedFileAccess.Read);
+                        }
                     }
                 });
         }

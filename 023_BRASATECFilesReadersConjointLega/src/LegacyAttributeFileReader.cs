@@ -94,17 +94,16 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                         {
                             currentLine++;
                             lineText = fileLines[currentLine].Trim();
-                            // The count line is "levels label"; with no space or tab IndexOfAny
-                            // returns -1 and Substring throws ArgumentOutOfRangeException, which
-                            // the end-of-file catch below does not handle.
+                            // The count line is "levels label"; a line with the count alone has no
+                            // label.
                             var index = lineText.IndexOfAny(new[] { ' ', '\t' });
-                            var levels = lineText.Substring(0, index);
+                            var levels = index < 0 ? lineText : lineText.Substring(0, index);
                             if (levels.IsPositiveInteger() == false) throw new Exception(string.Format("The number of levels ({0}) on line {1} is not valid.", levels, currentLine + 1));
                             var att = Convert.ToInt32(levels);
                             if (att != _attributeTable[i].Count) throw new Exception(string.Format("The number of levels on line {0} in the level values section ({1}) does not match the number in the level label section ({2}).", currentLine + 1, att, _attributeTable[i].Count));
                             // Whatever follows the level count on the same line becomes the
                             // attribute label and overwrites the default "AttributeN" name.
-                            _attributeTable[i].Label = lineText.Substring(index).Trim();
+                            if (index > 0) _attributeTable[i].Label = lineText.Substring(index).Trim();
                             currentLine++;
                             var tokens = fileLines[currentLine].Tokenize();
                             if (Array.TrueForAll(tokens, s => s.IsNumber(CultureInfo.InvariantCulture, false)) == false) throw new Exception(string.Format("The level values on line {0} cannot be converted to numbers.", currentLine + 1));
@@ -167,7 +166,7 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                                     if(tokens.Length != att) throw new Exception(string.Format("The number of attribute values in the fixed task ({0}) does not match the number in the level label section ({1}).", tokens.Length, _attributeTable.Count));
                                     if (Array.TrueForAll(tokens, s => s.IsNumber(CultureInfo.InvariantCulture, false)) == false) throw new Exception(string.Format("The values on line {0} cannot be converted to numbers.", currentLine + 1));
                                     for (var level = 0; level < att; level++)
-                                        fixedTask[concept][level] = Convert.ToDouble(tokens[level]) - 1;
+                                        fixedTask[concept][level] = Convert.ToDouble(tokens[level], CultureInfo.InvariantCulture) - 1;
                                 }
                                 _taskList.Add(new LegacyAttributeFileTaskListItem {TaskLabel = taskName, TaskType = LegacyAttributeFileTaskListItemType.FixedTask});
                                 // A repeated task name adds a second task list entry but replaces
@@ -272,10 +271,11 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                         multiLine.AppendLine(lineText);
                     }
 
-                    // One blank line ends a level; two in a row end the attribute. Further blank
-                    // lines keep counting up without advancing again, because emptyLines only
-                    // equals 2 once per run.
-                    if (emptyLines == 2) attributeLevelCounter++;
+                    // One blank line ends a level; two in a row end an attribute that holds levels,
+                    // so blank lines before the first label advance nothing. Further blank lines
+                    // keep counting up without advancing again, because emptyLines only equals 2
+                    // once per run.
+                    if (emptyLines == 2 && attributeLevelCounter < _attributeTable.Count && _attributeTable[attributeLevelCounter].Count > 0) attributeLevelCounter++;
                 }
                 else if (string.IsNullOrEmpty(lineText) == false)
                 {
@@ -303,7 +303,7 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                         levelLabel = levelLabel.Remove(0, 2);
                         _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Descending;
                     }
-                    else if (levelLabel.StartsWith(":") == true && levelLabel.Length > 0)
+                    else if (levelLabel.StartsWith(":") == true && levelLabel.Length > 1)
                     {
                         levelLabel = levelLabel.Remove(0, 1);
                     }

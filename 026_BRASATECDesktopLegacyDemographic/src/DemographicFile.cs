@@ -89,11 +89,11 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                 {
                     int nLine = 1;
                     string[] adRow = crdr.ReadRecord();
-                    int nCol = adRow.Length;
-                    // If any field in the first row does not parse as a number, that row is
-                    // treated as the header and skipped. A non-numeric ID in the first column is
-                    // enough for this.
-                    if (adRow.Any(t => !double.TryParse(t, NumberStyles.Number, locale, out _)))
+                    // An empty file has no rows and no respondents.
+                    int nCol = adRow?.Length ?? 0;
+                    // If any non-blank value field in the first row does not parse as a number,
+                    // that row is treated as the header and skipped. IDs may be text.
+                    if (adRow != null && adRow.Skip(1).Any(t => !string.IsNullOrWhiteSpace(t) && !double.TryParse(t, NumberStyles.Float | NumberStyles.AllowThousands, locale, out _)))
                     {
                         //Read labels directly
                         _lstLabels = GetVariableLabels(strFile, locale).ToList();
@@ -210,14 +210,13 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                 bool bFoundLabels = false;
                 if (adLabels != null)
                 {
-                    foreach (string s in adLabels)
+                    foreach (string s in adLabels.Skip(1))
                     {
                         if (s.Trim().Length > 0)//non- whitespace
                         {
-                            // Here TryParse uses the current thread culture, not locale, so header
-                            // detection can differ from the constructor's check under some
-                            // cultures. Unlike the constructor, blank fields are skipped here.
-                            var success = double.TryParse(s, out var d);
+                            // The same test as the constructor's: a non-blank value field that is
+                            // not a number in the file's locale makes the row a header.
+                            var success = double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, locale, out var d);
                             if (!success)
                             {
                                 bFoundLabels = true;

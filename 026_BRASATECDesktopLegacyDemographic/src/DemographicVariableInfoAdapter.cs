@@ -50,7 +50,7 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                 {
                     // A positive count means an integer variable with categories 1..n; -1 or 0 is
                     // treated as continuous.
-                    if (demoCategories[i] > 0)
+                    if (demoCategories?[i] > 0)
                     {
                         var variable = new DemographicVariable
                         {
