@@ -449,25 +449,15 @@ namespace BRASATEC.Desktop.WinForms.Application.Cbc
     {
       Cursor = Cursors.WaitCursor;
 
-      try
+      if (System.IO.File.Exists(strFileName))
       {
-        if (System.IO.File.Exists(strFileName))
-        {
-          // Both values are read from the file using Locale, so Locale must be set before a file is
-          // picked.
-          viewSingleCSVFile.ResponseType = CsvChoiceFile.GetResponseType(strFileName, Locale);
-          viewSingleCSVFile.NoneOption = CsvChoiceFile.GetQuickNoneOption(strFileName, Locale);
-        }
+        // Both values are read from the file using Locale, so Locale must be set before a file is
+        // picked.
+        viewSingleCSVFile.ResponseType = CsvChoiceFile.GetResponseType(strFileName, Locale);
+        viewSingleCSVFile.NoneOption = CsvChoiceFile.GetQuickNoneOption(strFileName, Locale);
       }
-      catch (Exception ex)
-      {
-        // A file that cannot be read is reported, and the values shown stay as they were.
-        MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-      }
-      finally
-      {
-        Cursor = Cursors.Default;
-      }
+
+      Cursor = Cursors.Default;
 
     }
     #endregion
@@ -477,25 +467,16 @@ namespace BRASATEC.Desktop.WinForms.Application.Cbc
     {
       Cursor = Cursors.WaitCursor;
 
-      try
+      if (System.IO.File.Exists(strFileName))
       {
-        if (System.IO.File.Exists(strFileName))
-        {
-          // The design file decides only the none option. ResponseType keeps its constructor
-          // default.
-          viewDualCSVFile.NoneOption = DualCsvChoiceFile.DesignHasNoneOption(strFileName, Locale)
-            ? CbcChoiceTaskNoneOption.Present
-            : CbcChoiceTaskNoneOption.NotPresent;
-        }
+        // The design file decides only the none option. ResponseType keeps its constructor
+        // default.
+        viewDualCSVFile.NoneOption = DualCsvChoiceFile.DesignHasNoneOption(strFileName, Locale)
+          ? CbcChoiceTaskNoneOption.Present
+          : CbcChoiceTaskNoneOption.NotPresent;
       }
-      catch (Exception ex)
-      {
-        MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-      }
-      finally
-      {
-        Cursor = Cursors.Default;
-      }
+
+      Cursor = Cursors.Default;
     }
     #endregion
 

@@ -29,9 +29,11 @@ namespace BRASATEC.Desktop.Legacy.Progress
             {
                 // Meters that raise Canceled cancel the token at once, without waiting for the
                 // next Report.
-                cancelationEventSupport.Canceled += delegate (object o, EventArgs e) { _cancellationTokenSource.Cancel(); };
+                cancelationEventSupport.Canceled += Meter_Canceled;
             }
         }
+
+        private void Meter_Canceled(object o, EventArgs e) => _cancellationTokenSource.Cancel();
 
         public CancellationToken CancellationToken => _cancellationTokenSource.Token;
 
@@ -60,7 +62,8 @@ namespace BRASATEC.Desktop.Legacy.Progress
         }
 
         /// <summary>
-        /// Ends the meter even if Report was never called, so Begin and End may be unpaired.
+        /// Ends the meter even if Report was never called, so Begin and End may be unpaired. The
+        /// meter's later cancel events no longer reach this adapter.
         /// </summary>
         public void Dispose()
         {
@@ -69,6 +72,11 @@ namespace BRASATEC.Desktop.Legacy.Progress
             {
                 status.RestoreDefaultMessage();
             }
+            if (_legacyProgressMeter is ISupportCancelationEvents cancelationEventSupport)
+            {
+                cancelationEventSupport.Canceled -= Meter_Canceled;
+            }
+            _cancellationTokenSource.Dispose();
         }
     }
 }

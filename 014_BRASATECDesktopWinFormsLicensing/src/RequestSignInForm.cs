@@ -40,6 +40,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             ShowDialog();
 
             _webView?.Dispose();
+            Dispose();
         }
 
         private void WebView_CoreWebView2InitializationCompleted(object x, CoreWebView2InitializationCompletedEventArgs e)

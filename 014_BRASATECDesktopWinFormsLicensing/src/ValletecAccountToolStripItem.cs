@@ -190,7 +190,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
         {
             try
             {
-                var dash = new LicenseListForm();
+                using var dash = new LicenseListForm();
                 dash.Initialize(_licenseManager);
                 dash.ShowDialog();
             }
@@ -281,7 +281,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
                 else
                 {
                     base.Text = string.Empty;
-                    base.Image = NormalIcon;
+                    base.Image = WarningIcon;
                     ToolTipText = "Sign into your Valletec Account";
                 }
 

@@ -199,7 +199,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
             // Generate the graph we effectively just return at the end.
             Bitmap bm = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            Graphics g = Graphics.FromImage(bm);
+            using Graphics g = Graphics.FromImage(bm);
 
             // The whole thing is white.
             g.FillRectangle(Brushes.White, 0, 0, width, height);

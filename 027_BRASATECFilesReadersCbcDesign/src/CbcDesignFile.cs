@@ -59,17 +59,26 @@ namespace BRASATEC.Files.Readers.Cbc.Design
             NumAttributes = -1;
             _fileName = fileName;
             _reader = new NumericCsvFileReader(fileName, locale);
-            string[] columns = _reader.ColumnLabels;
-            if (columns != null)
+            try
             {
-                _attributeLabels.Clear();
-                _attributeLabels.AddRange(columns);
-                // Drops the block, task and concept headings so the labels line up with the
-                // attribute columns; a header with fewer than three columns makes RemoveRange
-                // throw.
-                _attributeLabels.RemoveRange(0, 3);
+                string[] columns = _reader.ColumnLabels;
+                if (columns != null)
+                {
+                    _attributeLabels.Clear();
+                    _attributeLabels.AddRange(columns);
+                    // Drops the block, task and concept headings so the labels line up with the
+                    // attribute columns; a header with fewer than three columns makes RemoveRange
+                    // throw.
+                    _attributeLabels.RemoveRange(0, 3);
+                }
+                ReadFixedDesigns();
             }
-            ReadFixedDesigns();
+            catch
+            {
+                // A file that cannot be read is closed at once, not left open until finalization.
+                Close();
+                throw;
+            }
         }
 
         ~CbcDesignFile()
