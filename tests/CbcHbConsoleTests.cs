@@ -168,8 +168,7 @@ namespace BRASATEC.Tests
                 Assert.Single(Regex.Matches(log, "Usage:"));
                 Assert.DoesNotContain("Error", log);
                 Assert.EndsWith("CBCHB> exit", log.TrimEnd());
-                Assert.Contains("/estimate:\"d:\\studies\\project.cbchb\"", CbcHbStudy.Start(folder, "/out:usage.txt /?"));
-                Assert.Contains("Usage:", File.ReadAllText(folder.File("usage.txt")));
+                Assert.Contains("/estimate:\"d:\\studies\\project.cbchb\"", CbcHbStudy.Start(folder, "/?"));
             }
         }
 

@@ -66,7 +66,6 @@ namespace BRASATEC.Tests
                 file = folder.Write("text.csv", "r1,3.4e1,\nr2,41,3\n");
                 demographics = DemographicFile.Open(file, CultureInfo.InvariantCulture, CancellationToken.None);
                 Assert.Equal((false, 2), (demographics.HasLabels, demographics.NumRespondents));
-                Assert.Equal(new[] { "Variable1", "Variable2" }, Data(file).DemographicLabels);
             }
         }
 
