@@ -76,7 +76,7 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
             for (var currentLine = 0; currentLine < fileLines.Length; currentLine++)
             {
                 var lineText = fileLines[currentLine].Trim();
-                if (lineText.StartsWith("/@") || lineText.StartsWith("/$") || lineText.StartsWith("/*")) FlushLastLevel();
+                if (lineText.StartsWith("/@") || lineText.StartsWith("/$") || lineText.StartsWith("/*")) FlushPendingLevel();
                 if (lineText.StartsWith("/@") == true)
                 {
                     ContainsAttributeInfoSection = true;
@@ -232,37 +232,8 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                 {
                     if (string.IsNullOrEmpty(lineText))
                     {
-                        if (multiLine.Length > 0)
-                        {
-                            // Attribute1 is created in the constructor, so new attributes are only
-                            // appended once a blank-line pair moves the counter past the existing
-                            // ones.
-                            if (attributeLevelCounter >= _attributeTable.Count) _attributeTable.Add(new Attribute(string.Format("Attribute{0}", attributeLevelCounter + 1)));
-                            // A label may span several lines; it is flattened to one line with
-                            // single spaces at the line joins.
-                            var levelLabel = multiLine.ToString().Replace("\r", "").Replace("\n", " ").Trim();
-                            // "/+" and "/-" prefixes set the rank order of the whole attribute and
-                            // are stripped from the label; any level of the attribute can carry
-                            // them, and the last one read wins.
-                            if (levelLabel.StartsWith("/+") == true)
-                            {
-                                levelLabel = levelLabel.Remove(0, 2);
-                                _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Ascending;
-                            }
-                            else if (levelLabel.StartsWith("/-") == true)
-                            {
-                                levelLabel = levelLabel.Remove(0, 2);
-                                _attributeTable[attributeLevelCounter].RankOrder = AttributeRankOrder.Descending;
-                            }
-                            else if (levelLabel.StartsWith(":") == true && levelLabel.Length > 1)
-                            {
-                                levelLabel = levelLabel.Remove(0, 1);
-                            }
-                            // Level values default to the 1-based position of the level within its
-                            // attribute until a "/@" section replaces them.
-                            _attributeTable[attributeLevelCounter].Add(new AttributeLevel(levelLabel, _attributeTable[attributeLevelCounter].Count + 1));
-                            multiLine.Clear();
-                        }
+                        // A blank line ends the pending level.
+                        FlushPendingLevel();
                         emptyLines++;
                     }
                     else
@@ -283,16 +254,24 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                 }
             }
             // Take care of any levels at the end of the file
-            FlushLastLevel();
+            FlushPendingLevel();
 
-            // A level label still pending when the description section ends, at a section marker or
-            // at the end of the file.
-            void FlushLastLevel()
+            // A level label still pending at a blank line, when the description section ends at a
+            // section marker, or at the end of the file.
+            void FlushPendingLevel()
             {
                 if (descriptionSection == true && string.IsNullOrWhiteSpace(multiLine.ToString()) == false)
                 {
+                    // Attribute1 is created in the constructor, so new attributes are only
+                    // appended once a blank-line pair moves the counter past the existing
+                    // ones.
                     if (attributeLevelCounter >= _attributeTable.Count) _attributeTable.Add(new Attribute(string.Format("Attribute{0}", attributeLevelCounter + 1)));
+                    // A label may span several lines; it is flattened to one line with
+                    // single spaces at the line joins.
                     var levelLabel = multiLine.ToString().Replace("\r", "").Replace("\n", " ").Trim();
+                    // "/+" and "/-" prefixes set the rank order of the whole attribute and
+                    // are stripped from the label; any level of the attribute can carry
+                    // them, and the last one read wins.
                     if (levelLabel.StartsWith("/+") == true)
                     {
                         levelLabel = levelLabel.Remove(0, 2);
@@ -307,6 +286,8 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                     {
                         levelLabel = levelLabel.Remove(0, 1);
                     }
+                    // Level values default to the 1-based position of the level within its
+                    // attribute until a "/@" section replaces them.
                     _attributeTable[attributeLevelCounter].Add(new AttributeLevel(levelLabel, _attributeTable[attributeLevelCounter].Count + 1));
                     multiLine.Clear();
                 }
