@@ -91,9 +91,8 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                     string[] adRow = crdr.ReadRecord();
                     // An empty file has no rows and no respondents.
                     int nCol = adRow?.Length ?? 0;
-                    // If any non-blank value field in the first row does not parse as a number,
-                    // that row is treated as the header and skipped. IDs may be text.
-                    if (adRow != null && adRow.Skip(1).Any(t => !string.IsNullOrWhiteSpace(t) && !double.TryParse(t, NumberStyles.Float | NumberStyles.AllowThousands, locale, out _)))
+                    // A header row is skipped.
+                    if (adRow != null && IsHeaderRow(adRow, locale))
                     {
                         //Read labels directly
                         _lstLabels = GetVariableLabels(strFile, locale).ToList();
@@ -201,30 +200,20 @@ namespace BRASATEC.Desktop.Legacy.Demographics
             return sb.ToString();
         }
 
+        /// <summary>
+        /// The first row is a header when any non-blank value field in it is not a number in the
+        /// file's locale, parsed as the data rows are. IDs may be text.
+        /// </summary>
+        private static bool IsHeaderRow(string[] row, CultureInfo locale) =>
+            row.Skip(1).Any(t => !string.IsNullOrWhiteSpace(t) && !double.TryParse(t, NumberStyles.Float | NumberStyles.AllowThousands, locale, out _));
+
         public static string[] GetVariableLabels(string strFile, CultureInfo locale)
         {
             string[] adLabels;
             using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
             {
                 adLabels = crdr.ReadRecord();
-                bool bFoundLabels = false;
-                if (adLabels != null)
-                {
-                    foreach (string s in adLabels.Skip(1))
-                    {
-                        if (s.Trim().Length > 0)//non- whitespace
-                        {
-                            // The same test as the constructor's: a non-blank value field that is
-                            // not a number in the file's locale makes the row a header.
-                            var success = double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, locale, out var d);
-                            if (!success)
-                            {
-                                bFoundLabels = true;
-                                break;
-                            }
-                        }
-                    }
-                }
+                bool bFoundLabels = adLabels != null && IsHeaderRow(adLabels, locale);
                 if (adLabels == null)
                     return new string[0];
                 // The ID column is dropped. For example, a row of 5 fields gives 4 labels.
