@@ -258,12 +258,12 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 					}
 
 					// Read the number of responses
-					var strnumattrib2 = _datafile.GetNextToken();
-					if (strnumattrib2.IsPositiveInteger() == false)
+					var strnumresponses = _datafile.GetNextToken();
+					if (strnumresponses.IsPositiveInteger() == false)
 					{
-						throw new Exception(string.Format("The number of responses {0} on line {1}, position {2} is not valid.", strnumattrib2, _datafile.Line, _datafile.Token));
+						throw new Exception(string.Format("The number of responses {0} on line {1}, position {2} is not valid.", strnumresponses, _datafile.Line, _datafile.Token));
 					}
-					var numAttributes2 = Convert.ToInt32(strnumattrib2);
+					var numResponses = Convert.ToInt32(strnumresponses);
 
 					// Read the attributes
 					for (var concept = 0; concept < numconcepts; concept++)
@@ -324,7 +324,7 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 					task.ResponseTime = Convert.ToInt32(Convert.ToDouble(strChosenTime, CultureInfo.InvariantCulture));
 
 					// Now skip any other responses (if there are more)
-					for (var i = 1; i < numAttributes2; i++)
+					for (var i = 1; i < numResponses; i++)
 					{
 						_datafile.GetNextToken(); // response
 						_datafile.GetNextToken(); // resp time
