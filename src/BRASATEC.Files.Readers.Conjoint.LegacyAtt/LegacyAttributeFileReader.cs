@@ -99,8 +99,8 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyAtt
                             var index = lineText.IndexOfAny(new[] { ' ', '\t' });
                             var levels = index < 0 ? lineText : lineText.Substring(0, index);
                             if (levels.IsPositiveInteger() == false) throw new Exception(string.Format("The number of levels ({0}) on line {1} is not valid.", levels, currentLine + 1));
-                            var att = Convert.ToInt32(levels);
-                            if (att != _attributeTable[i].Count) throw new Exception(string.Format("The number of levels on line {0} in the level values section ({1}) does not match the number in the level label section ({2}).", currentLine + 1, att, _attributeTable[i].Count));
+                            var numLevels = Convert.ToInt32(levels);
+                            if (numLevels != _attributeTable[i].Count) throw new Exception(string.Format("The number of levels on line {0} in the level values section ({1}) does not match the number in the level label section ({2}).", currentLine + 1, numLevels, _attributeTable[i].Count));
                             // Whatever follows the level count on the same line becomes the
                             // attribute label and overwrites the default "AttributeN" name.
                             if (index > 0) _attributeTable[i].Label = lineText.Substring(index).Trim();
