@@ -11,7 +11,7 @@ namespace BRASATEC.Files.Readers.Conjoint.LegacyEffects
     /// </summary>
     public class LegacyEffectsFileReader
     {
-        public BRASATEC.Data.Conjoint.Attributes.Abstractions.AttributeCodingMethod[] Codings { get; private set; }
+        public AttributeCodingMethod[] Codings { get; private set; }
 
         public AttributeInteraction[] Interactions { get; private set; }
 
