@@ -139,22 +139,22 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                         {
                             throw new Exception(string.Format("On or near line {0}: One or more fields cannot be converted to numbers.", nLine));
                         }
-                        catch (Exception By)
+                        catch (Exception ex)
                         {
-                            throw new Exception(string.Format("On or near line {0}: {1}", nLine, By.Message));
+                            throw new Exception(string.Format("On or near line {0}: {1}", nLine, ex.Message));
                         }
                     }
                 }
             }
-            catch (IOException By)
+            catch (IOException ex)
             {
-                throw new IOException(string.Format("The file '{0}' could not be opened.  It may be open in another application.", FileName), By);
+                throw new IOException(string.Format("The file '{0}' could not be opened.  It may be open in another application.", FileName), ex);
             }
-            catch (Exception By)
+            catch (Exception ex)
             {
                 // Wraps every non-IO failure, including the per-line messages above, so callers
                 // see a single general message with the detail appended.
-                throw new Exception(string.Format("An error occurred reading the demographics file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", By.Message));
+                throw new Exception(string.Format("An error occurred reading the demographics file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", ex.Message));
             }
 
 
@@ -192,9 +192,9 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                     sb.Append("**Canceled");
 
             }
-            catch (Exception By)
+            catch (Exception ex)
             {
-                return By.Message;
+                return ex.Message;
             }
 
             return sb.ToString();
