@@ -209,27 +209,27 @@ namespace BRASATEC.Desktop.Legacy.Demographics
 
         public static string[] GetVariableLabels(string strFile, CultureInfo locale)
         {
-            string[] adLabels;
+            string[] astrFirstRow;
             using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
             {
-                adLabels = crdr.ReadRecord();
-                bool bFoundLabels = adLabels != null && IsHeaderRow(adLabels, locale);
-                if (adLabels == null)
+                astrFirstRow = crdr.ReadRecord();
+                bool bFoundLabels = astrFirstRow != null && IsHeaderRow(astrFirstRow, locale);
+                if (astrFirstRow == null)
                     return new string[0];
                 // The ID column is dropped. For example, a row of 5 fields gives 4 labels.
-                var srctLabels = new string[adLabels.Length - 1];
+                var astrLabels = new string[astrFirstRow.Length - 1];
                 if (bFoundLabels)
                 {
-                    for (int i = 1; i < adLabels.Length; i++)
-                        srctLabels[i - 1] = adLabels[i];
+                    for (int i = 1; i < astrFirstRow.Length; i++)
+                        astrLabels[i - 1] = astrFirstRow[i];
                 }
                 else
                 {
-                    for (int i = 1; i < adLabels.Length; i++)
-                        srctLabels[i - 1] = string.Format("Variable{0}", i);
+                    for (int i = 1; i < astrFirstRow.Length; i++)
+                        astrLabels[i - 1] = string.Format("Variable{0}", i);
                 }
 
-                return srctLabels;
+                return astrLabels;
             }
         }
 
