@@ -182,10 +182,9 @@ namespace BRASATEC.Desktop.Legacy.Demographics
 
         void ISupportDirtyEvents.SetDirty()
         {
-            var isDirtyNow = true;
             // OR-ing with true always leaves the flag set, so SetDirty can never clear it; only
             // ClearDirty does.
-            _isDirty |= isDirtyNow;
+            _isDirty |= true;
             // Raised even when the flag was already set, so listeners can get repeated Dirty
             // notices.
             eventDirtyChanged?.Invoke(this, _isDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty);
