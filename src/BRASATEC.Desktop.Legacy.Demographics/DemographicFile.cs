@@ -88,46 +88,46 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                 using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
                 {
                     int nLine = 1;
-                    string[] adRow = crdr.ReadRecord();
+                    string[] astrRow = crdr.ReadRecord();
                     // An empty file has no rows and no respondents.
-                    int nCol = adRow?.Length ?? 0;
+                    int nCol = astrRow?.Length ?? 0;
                     // A header row is skipped.
-                    if (adRow != null && IsHeaderRow(adRow, locale))
+                    if (astrRow != null && IsHeaderRow(astrRow, locale))
                     {
                         //Read labels directly
                         _lstLabels = GetVariableLabels(strFile, locale).ToList();
                         nLine++;
-                        adRow = crdr.ReadRecord();
+                        astrRow = crdr.ReadRecord();
                     }
 
                     // A cancelled read stops quietly and keeps the rows already read, so the
                     // result can be partial.
-                    while (adRow != null && !cancellationToken.IsCancellationRequested)
+                    while (astrRow != null && !cancellationToken.IsCancellationRequested)
                     {
                         try
                         {
                             // The width of the first row, header or not, sets the expected width
                             // of every row.
-                            if (adRow.Length != nCol)
-                                throw new Exception(string.Format("On row {0}, {1} columns were expected but {2} were found.  Demographic files should be rectangular.", nLine, nCol, adRow.Length));
-                            double[] adVals = new double[adRow.Length - 1];
+                            if (astrRow.Length != nCol)
+                                throw new Exception(string.Format("On row {0}, {1} columns were expected but {2} were found.  Demographic files should be rectangular.", nLine, nCol, astrRow.Length));
+                            double[] adVals = new double[astrRow.Length - 1];
 
                             // Read and parse doubles. Also accepts culture's number group separator.
-                            for (int i = 1; i < adRow.Length; i++)
+                            for (int i = 1; i < astrRow.Length; i++)
                             {
 
                                 // Blank fields become NaN and are not rejected.
-                                if (string.IsNullOrWhiteSpace(adRow[i])) //empty fields are NaN
+                                if (string.IsNullOrWhiteSpace(astrRow[i])) //empty fields are NaN
                                     adVals[i - 1] = double.NaN;
                                 else
-                                    adVals[i - 1] = double.Parse(adRow[i], locale);
+                                    adVals[i - 1] = double.Parse(astrRow[i], locale);
                             }
 
                             // Add throws ArgumentException on a repeated ID, and the catch below
                             // reports it as a duplicate respondent.
-                            _dicRespondents.Add(adRow[0], new RespondentDemographicInfo(strRespID: adRow[0], adVals));
+                            _dicRespondents.Add(astrRow[0], new RespondentDemographicInfo(strRespID: astrRow[0], adVals));
                             nLine++;
-                            adRow = crdr.ReadRecord();
+                            astrRow = crdr.ReadRecord();
                         }
                         catch (ArgumentException)
                         {
