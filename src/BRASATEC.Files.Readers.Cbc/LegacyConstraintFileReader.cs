@@ -28,24 +28,24 @@ namespace BRASATEC.Files.Readers.Cbc
                 // check.
                 if (!String.IsNullOrEmpty(line))
                 {
-                    var s = line.Tokenize();
-                    if (s.Length != 3)
+                    var tokens = line.Tokenize();
+                    if (tokens.Length != 3)
                     {
                         throw new Exception("A constraints file must have 3 numbers on each line.");
                     }
-                    if (!Array.TrueForAll(s, s1 => s1.IsInteger()))
+                    if (!Array.TrueForAll(tokens, token => token.IsInteger()))
                     {
                         throw new Exception("A constraints file must have 3 integers on each line.");
                     }
-                    var toks = s.Select(s1 => Convert.ToInt32(s1)).ToArray();
+                    var numbers = tokens.Select(token => Convert.ToInt32(token)).ToArray();
                     // The zero constraint goes before the level constraint from the same line. A
                     // second number of zero gives LessThan, because only a value above zero gives
                     // GreaterThan.
-                    if (toks[2] == 0)
+                    if (numbers[2] == 0)
                     {
-                        constraints.Add(new CbcLinearZeroConstraint(toks[0], toks[1] > 0 ? CbcConstraintComparator.GreaterThan : CbcConstraintComparator.LessThan));
+                        constraints.Add(new CbcLinearZeroConstraint(numbers[0], numbers[1] > 0 ? CbcConstraintComparator.GreaterThan : CbcConstraintComparator.LessThan));
                     }
-                    constraints.Add(new CbcLevelConstraint(toks[0], toks[1], toks[2]));
+                    constraints.Add(new CbcLevelConstraint(numbers[0], numbers[1], numbers[2]));
                 }
             }
             Constraints = constraints.ToArray();
