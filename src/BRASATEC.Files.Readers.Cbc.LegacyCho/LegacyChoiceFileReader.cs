@@ -481,16 +481,16 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 			}
 
 			// Now search for dummy coded attributes, and make them continuous
-			var anyDummy = true;
-			for (var a = 0; a < numAttributes && anyDummy; a++)
+			var allDummy = true;
+			for (var a = 0; a < numAttributes && allDummy; a++)
 			{
 				if (levelCounts[a] > 1 || attributeCodings[a].IsOneOf(AttributeCodingMethod.PriceSlope, AttributeCodingMethod.Slope))
 				{
-					anyDummy = false;
+					allDummy = false;
 				}
 			}
 
-			if (anyDummy)
+			if (allDummy)
 			{
 				levelCounts.Initialize(0);
 				attributeCodings.Initialize(AttributeCodingMethod.Continuous);
@@ -550,16 +550,16 @@ namespace BRASATEC.Files.Readers.Cbc.LegacyCho
 			}
 
 			// Now search for dummy coded attributes, and make them continuous
-			var anyDummy = true;
-			for (var a = 0; a < numAttributes && anyDummy; a++)
+			var allDummy = true;
+			for (var a = 0; a < numAttributes && allDummy; a++)
 			{
 				if (levelCounts[a] > 1 || attributeCodings[a].IsOneOf(AttributeCodingMethod.PriceSlope, AttributeCodingMethod.Slope))
 				{
-					anyDummy = false;
+					allDummy = false;
 				}
 			}
 
-			if (anyDummy)
+			if (allDummy)
 			{
 				levelCounts.Initialize(0);
 				attributeCodings.Initialize(AttributeCodingMethod.Continuous);
