@@ -88,46 +88,46 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                 using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
                 {
                     int nLine = 1;
-                    string[] adRow = crdr.ReadRecord();
+                    string[] astrRow = crdr.ReadRecord();
                     // An empty file has no rows and no respondents.
-                    int nCol = adRow?.Length ?? 0;
+                    int nCol = astrRow?.Length ?? 0;
                     // A header row is skipped.
-                    if (adRow != null && IsHeaderRow(adRow, locale))
+                    if (astrRow != null && IsHeaderRow(astrRow, locale))
                     {
                         //Read labels directly
                         _lstLabels = GetVariableLabels(strFile, locale).ToList();
                         nLine++;
-                        adRow = crdr.ReadRecord();
+                        astrRow = crdr.ReadRecord();
                     }
 
                     // A cancelled read stops quietly and keeps the rows already read, so the
                     // result can be partial.
-                    while (adRow != null && !cancellationToken.IsCancellationRequested)
+                    while (astrRow != null && !cancellationToken.IsCancellationRequested)
                     {
                         try
                         {
                             // The width of the first row, header or not, sets the expected width
                             // of every row.
-                            if (adRow.Length != nCol)
-                                throw new Exception(string.Format("On row {0}, {1} columns were expected but {2} were found.  Demographic files should be rectangular.", nLine, nCol, adRow.Length));
-                            double[] adVals = new double[adRow.Length - 1];
+                            if (astrRow.Length != nCol)
+                                throw new Exception(string.Format("On row {0}, {1} columns were expected but {2} were found.  Demographic files should be rectangular.", nLine, nCol, astrRow.Length));
+                            double[] adVals = new double[astrRow.Length - 1];
 
                             // Read and parse doubles. Also accepts culture's number group separator.
-                            for (int i = 1; i < adRow.Length; i++)
+                            for (int i = 1; i < astrRow.Length; i++)
                             {
 
                                 // Blank fields become NaN and are not rejected.
-                                if (string.IsNullOrWhiteSpace(adRow[i])) //empty fields are NaN
+                                if (string.IsNullOrWhiteSpace(astrRow[i])) //empty fields are NaN
                                     adVals[i - 1] = double.NaN;
                                 else
-                                    adVals[i - 1] = double.Parse(adRow[i], locale);
+                                    adVals[i - 1] = double.Parse(astrRow[i], locale);
                             }
 
                             // Add throws ArgumentException on a repeated ID, and the catch below
                             // reports it as a duplicate respondent.
-                            _dicRespondents.Add(adRow[0], new RespondentDemographicInfo(strRespID: adRow[0], adVals));
+                            _dicRespondents.Add(astrRow[0], new RespondentDemographicInfo(strRespID: astrRow[0], adVals));
                             nLine++;
-                            adRow = crdr.ReadRecord();
+                            astrRow = crdr.ReadRecord();
                         }
                         catch (ArgumentException)
                         {
@@ -139,22 +139,22 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                         {
                             throw new Exception(string.Format("On or near line {0}: One or more fields cannot be converted to numbers.", nLine));
                         }
-                        catch (Exception By)
+                        catch (Exception ex)
                         {
-                            throw new Exception(string.Format("On or near line {0}: {1}", nLine, By.Message));
+                            throw new Exception(string.Format("On or near line {0}: {1}", nLine, ex.Message));
                         }
                     }
                 }
             }
-            catch (IOException By)
+            catch (IOException ex)
             {
-                throw new IOException(string.Format("The file '{0}' could not be opened.  It may be open in another application.", FileName), By);
+                throw new IOException(string.Format("The file '{0}' could not be opened.  It may be open in another application.", FileName), ex);
             }
-            catch (Exception By)
+            catch (Exception ex)
             {
                 // Wraps every non-IO failure, including the per-line messages above, so callers
                 // see a single general message with the detail appended.
-                throw new Exception(string.Format("An error occurred reading the demographics file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", By.Message));
+                throw new Exception(string.Format("An error occurred reading the demographics file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", ex.Message));
             }
 
 
@@ -192,9 +192,9 @@ namespace BRASATEC.Desktop.Legacy.Demographics
                     sb.Append("**Canceled");
 
             }
-            catch (Exception By)
+            catch (Exception ex)
             {
-                return By.Message;
+                return ex.Message;
             }
 
             return sb.ToString();
@@ -209,27 +209,27 @@ namespace BRASATEC.Desktop.Legacy.Demographics
 
         public static string[] GetVariableLabels(string strFile, CultureInfo locale)
         {
-            string[] adLabels;
+            string[] astrFirstRow;
             using (var crdr = new CsvFileReader(strFile, hasLabels: false, locale: locale))
             {
-                adLabels = crdr.ReadRecord();
-                bool bFoundLabels = adLabels != null && IsHeaderRow(adLabels, locale);
-                if (adLabels == null)
+                astrFirstRow = crdr.ReadRecord();
+                bool bFoundLabels = astrFirstRow != null && IsHeaderRow(astrFirstRow, locale);
+                if (astrFirstRow == null)
                     return new string[0];
                 // The ID column is dropped. For example, a row of 5 fields gives 4 labels.
-                var srctLabels = new string[adLabels.Length - 1];
+                var astrLabels = new string[astrFirstRow.Length - 1];
                 if (bFoundLabels)
                 {
-                    for (int i = 1; i < adLabels.Length; i++)
-                        srctLabels[i - 1] = adLabels[i];
+                    for (int i = 1; i < astrFirstRow.Length; i++)
+                        astrLabels[i - 1] = astrFirstRow[i];
                 }
                 else
                 {
-                    for (int i = 1; i < adLabels.Length; i++)
-                        srctLabels[i - 1] = string.Format("Variable{0}", i);
+                    for (int i = 1; i < astrFirstRow.Length; i++)
+                        astrLabels[i - 1] = string.Format("Variable{0}", i);
                 }
 
-                return srctLabels;
+                return astrLabels;
             }
         }
 
