@@ -182,9 +182,8 @@ namespace BRASATEC.Desktop.Legacy.Demographics
 
         void ISupportDirtyEvents.SetDirty()
         {
-            // OR-ing with true always leaves the flag set, so SetDirty can never clear it; only
-            // ClearDirty does.
-            _isDirty |= true;
+            // SetDirty only ever sets the flag; only ClearDirty clears it.
+            _isDirty = true;
             // Raised even when the flag was already set, so listeners can get repeated Dirty
             // notices.
             eventDirtyChanged?.Invoke(this, _isDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty);
