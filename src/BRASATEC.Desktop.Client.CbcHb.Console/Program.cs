@@ -220,18 +220,18 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 								{
 									// Padding to 79 columns erases any longer text left over from
 									// the previous update.
-									ConsoleExtensions.Write(0, y, text.PadRight(79, (Char)' '));
+									ConsoleExtensions.Write(0, y, text.PadRight(79, ' '));
 								}
 							});
 
 						if (!Console.IsOutputRedirected)
 						{
 							//clear status message
-							String space = new String((Char)' ', 79);
+							String space = new String(' ', 79);
 
 							// Blanks the status row and puts the cursor back at its start, so the
 							// following "OK" or error line overwrites it.
-							ConsoleExtensions.Write(Convert.ToInt16(0), Convert.ToInt16(y), space);
+							ConsoleExtensions.Write(0, y, space);
 							Console.SetCursorPosition(0, y);
 						}
 
