@@ -165,7 +165,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 
 				// This flag is set only when a command fails. It is combined with _sarcasm in the
 				// finally block.
-				Boolean sarcasm = false;
+				Boolean failed = false;
 				try
 				{
 					if (strOperation == "createproject")
@@ -207,7 +207,7 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 						}
 
 						//create handler so that we can provide some basic progress updates
-						OperationResult n = Automation.EstimateProject(astrArguments[0], strOutput, outputImageFormat,
+						OperationResult result = Automation.EstimateProject(astrArguments[0], strOutput, outputImageFormat,
 							delegate(String text)
 							{
 								// When output is redirected, cursor positioning is not possible,
@@ -235,13 +235,13 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 							Console.SetCursorPosition(0, y);
 						}
 
-						if (n.Status == OperationResultStatus.Success)
+						if (result.Status == OperationResultStatus.Success)
 						{
 							Program.WriteLine("OK");
 						}
 						else
 						{
-							Program.WriteError("Error: " + n.Message);
+							Program.WriteError("Error: " + result.Message);
 						}
 					}
 					else if (strOperation == "saveas")
@@ -709,16 +709,16 @@ namespace BRASATEC.Desktop.Client.CbcHb.Console
 				catch (NullReferenceException)
 				{
 					Program.WriteError("Error: There is no project open.  Please create one before continuing.");
-					sarcasm = true;
+					failed = true;
 				}
 				catch (Exception e)
 				{
 					Program.WriteError("Error: " + e.Message);
-					sarcasm = true;
+					failed = true;
 				}
 				finally
 				{
-					if (sarcasm && _sarcasm)
+					if (failed && _sarcasm)
 					{
 						String[] comments = new String[]
 						{
