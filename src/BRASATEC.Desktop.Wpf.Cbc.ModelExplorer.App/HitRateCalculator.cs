@@ -13,8 +13,6 @@ using BRASATEC.Data.VariableCoding.Abstractions;
 using BRASATEC.Extensions.Core;
 using BRASATEC.Files.Readers.Cbc.LegacyCho;
 
-using Statistics = BRASATEC.Analysis.Mathematics.Core.Statistics.LinearAlgebra;
-
 /// <summary>
 /// Scores individual utilities from a CSV file against a holdout choice file. Utilities are looked
 /// up by respondent ID and parsed with the invariant culture.
@@ -45,7 +43,7 @@ public static class HitRateCalculator
                     denominator += buildresp.Tasks.Count();
                     for (int i = 0; i < buildresp.Tasks.Count(); i++)
                     {
-                        double[] utilsums = Statistics.Multiply(buildresp.Tasks[i].X, utils.Utilities);
+                        double[] utilsums = LinearAlgebra.Multiply(buildresp.Tasks[i].X, utils.Utilities);
                         int alternatewithmaxutility = utilsums.IndexOf(x=> x == utilsums.Max());
                         // The chosen alternative is the one with the largest Y value in the
                         // discrete response coding.
@@ -91,7 +89,7 @@ public static class HitRateCalculator
 
                     for (int i = 0; i < buildresp.Tasks.Count(); i++)
                     {
-                        double[] probs = Statistics.Multiply(buildresp.Tasks[i].X, utils.Utilities).Exp().Normalize();
+                        double[] probs = LinearAlgebra.Multiply(buildresp.Tasks[i].X, utils.Utilities).Exp().Normalize();
 
                         int chosenalternate = buildresp.Tasks[i].Y.IndexOf(y => y == buildresp.Tasks[i].Y.Max());
 
@@ -127,7 +125,7 @@ public static class HitRateCalculator
 
                     for (int i = 0; i < buildresp.Tasks.Count(); i++)
                     {
-                        double[] probs = Statistics.Multiply(buildresp.Tasks[i].X, utils.Utilities).Exp().Normalize();
+                        double[] probs = LinearAlgebra.Multiply(buildresp.Tasks[i].X, utils.Utilities).Exp().Normalize();
 
                         int chosenalternate = buildresp.Tasks[i].Y.IndexOf(y=> y == buildresp.Tasks[i].Y.Max());
 
