@@ -84,9 +84,9 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
         {
             var strCSV = new StringBuilder();
             strCSV.AppendLine("For this locale, data are written in the following form:");
-            double[] test = { 1.123, 2.234, 3.345 };
+            double[] sampleValues = { 1.123, 2.234, 3.345 };
             strCSV.AppendFormat(culture, "{0}", 1);
-            foreach (double d in test)
+            foreach (double d in sampleValues)
                 strCSV.AppendFormat(culture, "{0} {1}", culture.TextInfo.ListSeparator, d);
             strCSV.AppendFormat("{0} ...", culture.TextInfo.ListSeparator);
             return strCSV.ToString();

@@ -123,7 +123,7 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
                     string[] strRecord = reader.ReadRecord();
                     while (strRecord != null)
                     {
-                        var arrNumeric = new List<object>();
+                        var rowValues = new List<object>();
                         for (int i = 0; i < strRecord.Length; i++)
                         {
                             double d;
@@ -134,14 +134,14 @@ namespace BRASATEC.Desktop.WinForms.Application.Csv
                                 && (!string.IsNullOrWhiteSpace(strRecord[i]))
                                 && double.TryParse(strRecord[i], NumberStyles.Number, locale, out d))
                             {
-                                arrNumeric.Add(d);
+                                rowValues.Add(d);
                             }
                             else
                             {
-                                arrNumeric.Add(strRecord[i]);
+                                rowValues.Add(strRecord[i]);
                             }
                         }
-                        viewData.Rows.Add(arrNumeric.ToArray());
+                        viewData.Rows.Add(rowValues.ToArray());
 
                         // Cancellation is checked after each row is added. A cancelled load
                         // returns false with the rows read so far left in the grid, and the file,
