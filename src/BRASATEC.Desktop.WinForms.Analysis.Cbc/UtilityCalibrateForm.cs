@@ -51,7 +51,7 @@ public class UtilityCalibrateForm : Form
 		this._reportCallback = reportCallback;
 	}
 
-	private void BrowserHbu_FileNameChanged(string e)
+	private void BrowserHbu_FileNameChanged(string strFileName)
 	{
 		// A .cal path is suggested only while none is chosen, so a user's pick is never
 		// overwritten.
