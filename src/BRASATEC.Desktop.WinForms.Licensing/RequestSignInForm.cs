@@ -43,7 +43,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             Dispose();
         }
 
-        private void WebView_CoreWebView2InitializationCompleted(object x, CoreWebView2InitializationCompletedEventArgs e)
+        private void WebView_CoreWebView2InitializationCompleted(object sender, CoreWebView2InitializationCompletedEventArgs e)
         {
             // Cookies are cleared on every initialization, so a session left in the shared
             // user-data folder is not reused.
@@ -51,7 +51,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             _webView.CoreWebView2.Settings.AreDefaultContextMenusEnabled = false;
         }
 
-        private void WebView_NavigationStarting(object x, CoreWebView2NavigationStartingEventArgs e)
+        private void WebView_NavigationStarting(object sender, CoreWebView2NavigationStartingEventArgs e)
         {
             var uri = e.Uri;
 
@@ -77,7 +77,7 @@ namespace BRASATEC.Desktop.WinForms.Licensing
             }
         }
 
-        private void WebView_NavigationCompleted(object x, CoreWebView2NavigationCompletedEventArgs e)
+        private void WebView_NavigationCompleted(object sender, CoreWebView2NavigationCompletedEventArgs e)
         {
             // The web view stays hidden behind the progress panel until the first navigation
             // completes. Later completions change nothing.

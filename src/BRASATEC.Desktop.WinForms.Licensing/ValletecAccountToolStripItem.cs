@@ -190,9 +190,9 @@ namespace BRASATEC.Desktop.WinForms.Licensing
         {
             try
             {
-                using var dash = new LicenseListForm();
-                dash.Initialize(_licenseManager);
-                dash.ShowDialog();
+                using var licenseListForm = new LicenseListForm();
+                licenseListForm.Initialize(_licenseManager);
+                licenseListForm.ShowDialog();
             }
             catch (System.Exception ex)
             {
