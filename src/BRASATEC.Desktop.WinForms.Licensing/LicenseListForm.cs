@@ -65,15 +65,13 @@ namespace BRASATEC.Desktop.WinForms.Licensing
                 {
                     // The subitem order must match the column order: Product, Size, Expiration,
                     // License Suite.
-                    var li = new ListViewItem(new[]
+                    lvLicenses.Items.Add(new ListViewItem(new[]
                     {
                         license.Product,
                         license.Size,
                         license.GetLocalizedExpirationString(_licenseManager.Locale),
                         licensingMode.ToDescription()
-                    });
-
-                    lvLicenses.Items.Add(li);
+                    }));
                 }
             }
 
