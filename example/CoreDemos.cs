@@ -11,7 +11,7 @@ using BRASATEC.Files.Readers.Cbc.LegacyCho;
 namespace BRASATEC.Example
 {
     /// <summary>
-    /// The demos of BRASATEC.Desktop.WinForms.Core (part 011).
+    /// The demos of BRASATEC.Desktop.WinForms.Core.
     /// </summary>
     internal static partial class Program
     {
