@@ -141,7 +141,7 @@ public partial class PaletteForm : Form
         {
             this.picCustomColor!.Visible = true;
             this.picCustomNoColor!.Visible = false;
-            this.picCustomColor!.BackColor = ColorTranslator.FromHtml("#" + customColor); ;
+            this.picCustomColor!.BackColor = ColorTranslator.FromHtml("#" + customColor);
         }
         else if (customColor.Length == 0)
         {
