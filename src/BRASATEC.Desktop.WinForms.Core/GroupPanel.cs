@@ -239,15 +239,15 @@ namespace BRASATEC.Desktop.WinForms.Core
          Graphics g = e.Graphics;
 
          // Scale factor against 96 DPI: 1.0 at 96, 1.5 at 144.
-         float DPI = g.DpiX / 96;
-         int HeaderBarHeight = Convert.ToInt32(CollapsedHeaderHeight * DPI);
+         float dpiScale = g.DpiX / 96;
+         int headerBarHeight = Convert.ToInt32(CollapsedHeaderHeight * dpiScale);
 
          // Background
          using (var brush = new SolidBrush(this.BackColor))
             g.FillRectangle(brush, this.ClientRectangle);
 
          // Header Bar
-         Rectangle rect = new Rectangle(0, 0, this.ClientRectangle.Width, HeaderBarHeight);
+         Rectangle rect = new Rectangle(0, 0, this.ClientRectangle.Width, headerBarHeight);
          using (var brush = new SolidBrush(this.HeaderBarColor))
             g.FillRectangle(brush, rect);
 
@@ -255,7 +255,7 @@ namespace BRASATEC.Desktop.WinForms.Core
          using StringFormat format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
          // The caption is a single line starting 5 px in, centred vertically and trimmed with an
          // ellipsis. The glyphs are painted over it afterwards.
-         g.DrawString(Text, Font, SystemBrushes.ControlText, new RectangleF(5, 0, ClientRectangle.Width - 5, HeaderBarHeight), format);
+         g.DrawString(Text, Font, SystemBrushes.ControlText, new RectangleF(5, 0, ClientRectangle.Width - 5, headerBarHeight), format);
 
          if (ShowClose)
          {
@@ -274,24 +274,24 @@ namespace BRASATEC.Desktop.WinForms.Core
             }
 
             // Expand/collapse glyphs
-            using (Pen p = new Pen(SystemColors.ControlDark, 1.6f * DPI))
+            using (Pen p = new Pen(SystemColors.ControlDark, 1.6f * dpiScale))
             {
                // The first branch draws two downward chevrons, the second two upward ones. Offsets
                // are in a 16 px box at 96 DPI. By default a closed panel shows the downward pair;
                // ReverseGlyphs swaps the two states.
                if (Closed ^ ReverseGlyphs)
                {
-                  g.DrawLine(p, this._closeBounds.Left + (3f * DPI), this._closeBounds.Top + (3f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (8f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (13f * DPI), this._closeBounds.Top + (3f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (8f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (3f * DPI), this._closeBounds.Top + (7f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (12f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (13f * DPI), this._closeBounds.Top + (7f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (12f * DPI));
+                  g.DrawLine(p, this._closeBounds.Left + (3f * dpiScale), this._closeBounds.Top + (3f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (8f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (13f * dpiScale), this._closeBounds.Top + (3f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (8f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (3f * dpiScale), this._closeBounds.Top + (7f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (12f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (13f * dpiScale), this._closeBounds.Top + (7f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (12f * dpiScale));
                }
                else
                {
-                  g.DrawLine(p, this._closeBounds.Left + (3f * DPI), this._closeBounds.Top + (8f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (3f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (13f * DPI), this._closeBounds.Top + (8f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (3f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (3f * DPI), this._closeBounds.Top + (12f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (7f * DPI));
-                  g.DrawLine(p, this._closeBounds.Left + (13f * DPI), this._closeBounds.Top + (12f * DPI), this._closeBounds.Left + (8f * DPI), this._closeBounds.Top + (7f * DPI));
+                  g.DrawLine(p, this._closeBounds.Left + (3f * dpiScale), this._closeBounds.Top + (8f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (3f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (13f * dpiScale), this._closeBounds.Top + (8f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (3f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (3f * dpiScale), this._closeBounds.Top + (12f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (7f * dpiScale));
+                  g.DrawLine(p, this._closeBounds.Left + (13f * dpiScale), this._closeBounds.Top + (12f * dpiScale), this._closeBounds.Left + (8f * dpiScale), this._closeBounds.Top + (7f * dpiScale));
                }
             }
 
@@ -396,16 +396,16 @@ namespace BRASATEC.Desktop.WinForms.Core
       private void PositionGlyphs()
       {
          using Graphics graphics = CreateGraphics();
-         float DPI = graphics.DpiX / 96;
+         float dpiScale = graphics.DpiX / 96;
          // The X position is not DPI-scaled, but the size is. At 96 DPI with a client width of
          // 350, close is (326,2,16,16) and help is (302,2,16,16).
-         _closeBounds = new Rectangle(ClientSize.Width - 24, 2, Convert.ToInt32(16 * DPI), Convert.ToInt32(16 * DPI));
+         _closeBounds = new Rectangle(ClientSize.Width - 24, 2, Convert.ToInt32(16 * dpiScale), Convert.ToInt32(16 * dpiScale));
          _helpBounds = _closeBounds;
 
          // The help icon moves left only to make room for the close button; otherwise it takes the
          // close button's place.
          if (_showClose)
-            _helpBounds.Offset(Convert.ToInt32(-24 * DPI), 0);
+            _helpBounds.Offset(Convert.ToInt32(-24 * dpiScale), 0);
       }
       #endregion
       #endregion
