@@ -27,7 +27,7 @@ namespace BRASATEC.Desktop.WinForms.Core
       /// <summary>
       /// Height in pixels while closed. Painting scales the header bar by DPI, e.g. 30 at 144 DPI.
       /// </summary>
-      private const int CollapsedHeaderHeight = 20;
+      protected const int CollapsedHeaderHeight = 20;
       /// <summary>
       /// Height restored on expand. It follows Size while open and Height while closed.
       /// </summary>

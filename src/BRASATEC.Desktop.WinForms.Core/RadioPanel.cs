@@ -62,7 +62,7 @@ public class RadioPanel : GroupPanel
             return;
 
         Graphics g = e.Graphics;
-        int headerHeight = Convert.ToInt32(20 * g.DpiX / 96);
+        int headerHeight = Convert.ToInt32(CollapsedHeaderHeight * g.DpiX / 96);
         Size mark = RadioButtonRenderer.GetGlyphSize(g, RadioButtonState.CheckedNormal);
         Size caption = TextRenderer.MeasureText(g, Text, Font);
         using (var brush = new SolidBrush(HeaderBarColor))
