@@ -194,7 +194,7 @@ namespace BRASATEC.Tests
         {
             var prior = PriorCovarianceMatrix.Effects(2.0, Model, true);
 
-            Assert.Equal(7, Model.GetCodedParameterCount(VariableCodingMethod.Effects, includenone: true));
+            Assert.Equal(7, Model.GetCodedParameterCount(VariableCodingMethod.Effects, includeNone: true));
             Assert.Equal(7, prior.Length);
             AssertSymmetricPositiveDefinite(prior);
             Assert.Equal(2.0, prior[6][6]);

@@ -16,7 +16,7 @@ namespace BRASATEC.Analysis.LegacyHb
         {
             // Rows are walked in the order main effects, then interactions, then the none
             // parameter.
-            int varcount = modelinfo.GetCodedParameterCount(VariableCodingMethod.Effect, includenone: includenone);
+            int varcount = modelinfo.GetCodedParameterCount(VariableCodingMethod.Effect, includeNone: includenone);
             double[][] M = varcount.AllocateMatrix<double>();
 
             int ivar = 0;
@@ -139,7 +139,7 @@ namespace BRASATEC.Analysis.LegacyHb
         /// <param name="priorvariance">Prior variance of the dummy coding prior covariance matrix.</param>
         public static double[][] Dummy(double priorvariance, IAttributeModel modelinfo, bool includenone)
         {
-            int varcount = modelinfo.GetCodedParameterCount(VariableCodingMethod.Dummy, includenone: includenone);
+            int varcount = modelinfo.GetCodedParameterCount(VariableCodingMethod.Dummy, includeNone: includenone);
             double[][] M = varcount.AllocateMatrix<double>();
 
             for (int ivar = 0; ivar < varcount; ivar++)

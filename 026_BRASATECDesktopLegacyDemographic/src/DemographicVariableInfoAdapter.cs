@@ -20,7 +20,7 @@ namespace BRASATEC.Desktop.Legacy.Demographics
         {
             _demographicData = demographicData;
         }
-        public void RenameVariable(string oldlabel, string newlabel)
+        public void RenameVariable(string oldLabel, string newLabel)
         {
             throw new NotImplementedException();
         }

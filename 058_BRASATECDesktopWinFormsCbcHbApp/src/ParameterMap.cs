@@ -40,7 +40,7 @@ namespace BRASATEC.Desktop.WinForms.CbcHb.App
             _model = model;
             _coding = coding;
             IncludeNone = includeNone;
-            Count = model.GetCodedParameterCount(coding, includenone: includeNone);
+            Count = model.GetCodedParameterCount(coding, includeNone: includeNone);
             _mainOffsets = new int[model.Count];
             _valueOffsets = new int[model.Count];
             var labels = new List<string>();

@@ -28,7 +28,7 @@ namespace BRASATEC.Analysis.Build.Cbc.Legacy
             CbcChoiceTaskResponseType responseType, CbcChoiceTaskNoneOption noneOption, VariableCodingMethod coding, CbcBuildRespondentOptions options)
         {
             var includeNone = noneOption != CbcChoiceTaskNoneOption.NoOption && !options.HasFlag(CbcBuildRespondentOptions.DropNoneRows);
-            var columns = model.GetCodedParameterCount(coding, includenone: includeNone);
+            var columns = model.GetCodedParameterCount(coding, includeNone: includeNone);
             var buildRespondent = new CbcBuildRespondent { ID = respondent.ID };
 
             for (var t = 0; t < respondent.TaskCount; t++)

@@ -13,7 +13,7 @@ namespace BRASATEC.Data.Conjoint.Attributes.Core.Extensions
         /// The number of coded parameters of the model: its main effects, then its interactions,
         /// then the none parameter; the order the prior covariance matrix fills.
         /// </summary>
-        public static int GetCodedParameterCount(this IAttributeModel model, VariableCodingMethod coding, bool includenone)
+        public static int GetCodedParameterCount(this IAttributeModel model, VariableCodingMethod coding, bool includeNone)
         {
             var count = 0;
             for (var a = 0; a < model.Count; a++)
@@ -31,7 +31,7 @@ namespace BRASATEC.Data.Conjoint.Attributes.Core.Extensions
                     }
                 }
             }
-            return includenone ? count + 1 : count;
+            return includeNone ? count + 1 : count;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace BRASATEC.Data.Demographics.Abstractions
     /// </summary>
     public interface IDemographicVariableInfo
     {
-        void RenameVariable(string oldlabel, string newlabel);
+        void RenameVariable(string oldLabel, string newLabel);
 
         void AddVariable(DemographicVariable variable);
 
