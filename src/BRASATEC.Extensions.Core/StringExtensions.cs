@@ -78,7 +78,7 @@ namespace BRASATEC.Extensions.Core
         /// </summary>
         public static string ToFriendlyString(this float value, int decimals)
         {
-            return Math.Round((double)value, decimals).ToString("0." + new string('#', decimals));
+            return Math.Round(value, decimals).ToString("0." + new string('#', decimals));
         }
 
         /// <summary>
