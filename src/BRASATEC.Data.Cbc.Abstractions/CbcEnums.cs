@@ -1,7 +1,7 @@
 namespace BRASATEC.Data.Cbc.Abstractions
 {
     /// <summary>
-    /// The none option of a choice file, by its code in the file header. The parts name the codes
+    /// The none option of a choice file, by its code in the file header. Callers name the codes
     /// differently; each name stands for the same code.
     /// </summary>
     public enum CbcChoiceTaskNoneOption

@@ -1,7 +1,7 @@
 namespace BRASATEC.Data.Conjoint.Attributes.Abstractions
 {
     /// <summary>
-    /// How an attribute enters the model. The parts name some methods differently; each name of a
+    /// How an attribute enters the model. Callers name some methods differently; each name of a
     /// method stands for the same value.
     /// </summary>
     public enum AttributeCodingMethod
