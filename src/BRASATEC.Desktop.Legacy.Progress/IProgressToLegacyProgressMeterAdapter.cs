@@ -29,9 +29,9 @@ namespace BRASATEC.Desktop.Legacy.Progress
 
         public void End() { }
 
-        public void EnableVisualProgress(bool b) { }
+        public void EnableVisualProgress(bool enable) { }
 
-        public bool EnableCancel(bool b) => true;
+        public bool EnableCancel(bool enable) => true;
 
         /// <summary>
         /// Resets the position to min, so a following IncrementPosition starts from the new range.
@@ -60,7 +60,7 @@ namespace BRASATEC.Desktop.Legacy.Progress
         /// </summary>
         public bool CheckForCancel() => _cancellationToken.IsCancellationRequested;
 
-        public void SetDefaultMessage(string b) { }
+        public void SetDefaultMessage(string message) { }
 
         public void RestoreDefaultMessage() { }
 
