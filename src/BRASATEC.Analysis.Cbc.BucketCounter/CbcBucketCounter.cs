@@ -162,11 +162,7 @@ public class CbcBucketCounter
                 sb.AppendLine("------------------------------------------------------------------------");
                 for (int i = 0; i < DualResponseTotal.Length; i++)
                 {
-                    int dwc = _dualResponseWouldChoose[i];
-                    int dwnc = _dualResponseWouldNotChoose[i];
-                    int dm = _dualResponseMissing[i];
-
-                    sb.AppendLine("{0,8} {1,15} {2,15} {3,15} {4,15}", i + 1, dwc, dwnc, dm, DualResponseTotal[i]);
+                    sb.AppendLine("{0,8} {1,15} {2,15} {3,15} {4,15}", i + 1, _dualResponseWouldChoose[i], _dualResponseWouldNotChoose[i], _dualResponseMissing[i], DualResponseTotal[i]);
                 }
             }
             else if (_responseType == CbcChoiceTaskResponseType.BestWorst)
@@ -257,15 +253,11 @@ public class CbcBucketCounter
 
             for (int i = 0; i < DualResponseTotal.Length; i++)
             {
-                int dwc = _dualResponseWouldChoose[i];
-                int dwnc = _dualResponseWouldNotChoose[i];
-                int dm = _dualResponseMissing[i];
-
                 // Concepts are shown 1-based, while the dual response lists are indexed from 0.
                 grid.Write(i + 1, alignment: ReportGridAlignment.Center);
-                grid.Write(dwc, alignment: ReportGridAlignment.Center);
-                grid.Write(dwnc, alignment: ReportGridAlignment.Center);
-                grid.Write(dm, alignment: ReportGridAlignment.Center);
+                grid.Write(_dualResponseWouldChoose[i], alignment: ReportGridAlignment.Center);
+                grid.Write(_dualResponseWouldNotChoose[i], alignment: ReportGridAlignment.Center);
+                grid.Write(_dualResponseMissing[i], alignment: ReportGridAlignment.Center);
                 grid.Write(DualResponseTotal[i], alignment: ReportGridAlignment.Center);
                 grid.LineFeed();
             }
