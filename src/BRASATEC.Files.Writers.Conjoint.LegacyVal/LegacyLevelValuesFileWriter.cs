@@ -21,7 +21,7 @@ namespace BRASATEC.Files.Writers.Conjoint.LegacyVal
                 sw.WriteLine(string.Join(" ", attributeTable[i].GetLevelValues(false).Select( 
                     l => l.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 )));
-            };
+            }
         }
 
         public static void Create(string fileName, string[] attributeLabels, double[][] levelValues) 
@@ -37,7 +37,7 @@ namespace BRASATEC.Files.Writers.Conjoint.LegacyVal
                 sw.WriteLine(string.Join(" ", levelValues[i].Select(
                     l => l.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 )));
-            };
+            }
         }
 
     }
