@@ -51,7 +51,7 @@ namespace BRASATEC.Analysis.LegacyHb
                 this.iRecordLength = this.iNumBetas * 8 + 8;
 
                 //Create an empty memory mapped file large enough for all records
-                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), (long)iNumRespondents * (long)iNumDraws * (long)iRecordLength, MemoryMappedFileAccess.ReadWrite);
+                mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), (long)iNumRespondents * iNumDraws * iRecordLength, MemoryMappedFileAccess.ReadWrite);
             }
 
             public void Get(int resp, int draw, ref double dRLH, ref double[] adBeta)

@@ -187,14 +187,14 @@ namespace BRASATEC.Analysis.LegacyHb
             // A new rectangle that is shifted inside, to accommodate labels.
             _rectGraphArea = new Rectangle(rectBackground.Left + 25, rectBackground.Top + 13, rectBackground.Width - 25, rectBackground.Height - 31);
 
-            _xRatio = (float)_rectGraphArea.Width / (float)TotalIterations;
+            _xRatio = (float)_rectGraphArea.Width / TotalIterations;
 
             Rectangle rectTitle = new Rectangle(rectBackground.Left, rectBackground.Top, rectBackground.Width, 16);
             Rectangle rectHorizontal = new Rectangle(_rectGraphArea.Left, _rectGraphArea.Bottom, _rectGraphArea.Width, 18);
             // 200 of 1000 over 369 pixels gives 74. A TotalIterations of 0 yields infinity or NaN,
             // which Convert.ToInt32 rejects.
             Rectangle rectHighlight = new Rectangle(_rectGraphArea.X, _rectGraphArea.Y,
-                Convert.ToInt32((double)ConvergencePoint / (double)TotalIterations * _rectGraphArea.Width), _rectGraphArea.Height);
+                Convert.ToInt32((double)ConvergencePoint / TotalIterations * _rectGraphArea.Width), _rectGraphArea.Height);
             Rectangle rectVertical = new Rectangle(rectBackground.X, _rectGraphArea.Y, _rectGraphArea.X - rectBackground.X, _rectGraphArea.Height);
 
             // Generate the graph we effectively just return at the end.
@@ -266,7 +266,7 @@ namespace BRASATEC.Analysis.LegacyHb
             g.DrawLine(blackThick, _rectGraphArea.Left - 2, _rectGraphArea.Bottom, _rectGraphArea.Right + 1, _rectGraphArea.Bottom);
 
             // The scaled representation of X*Y points will be divided by this to get exact center of the point.
-            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / (float)TotalIterations, 1), DefaultPointRadius);
+            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / TotalIterations, 1), DefaultPointRadius);
             float fRectOffset = fSizeValue / 2;
 
             // Initial Drawing the graph itself. Needs to be clipped, because
@@ -328,7 +328,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
             int dif = Convert.ToInt32((f - _minY) * pixelsPerUnit);
 
-            return Convert.ToInt32(_rectGraphArea.Bottom - dif);
+            return _rectGraphArea.Bottom - dif;
         }
 
         public void Dispose()
