@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
 using BRASATEC.Diagnostics.Core;
@@ -86,22 +85,19 @@ namespace BRASATEC.Analysis.LegacyHb
 
             public void Add(Iteration iter)
             {
-                using (MemoryStream ms = new MemoryStream())
+                long offset = 0;
+                if (_offsets.Count > 0)
                 {
-                    long offset = 0;
-                    if (_offsets.Count > 0)
-                    {
-                        offset = _offsets.Last() + _recordLength;
-                    }
-                    using (var accessor = _mmf.CreateViewAccessor(offset, _recordLength, MemoryMappedFileAccess.Write))
-                    {
-                        accessor.Write(0, iter.X);
-                        accessor.WriteArray(4, iter.Utilities, 0, _numUtilities);
-                    }
-                    // Recorded only after the write, so a write that throws leaves Count
-                    // unchanged.
-                    _offsets.Add(offset);
+                    offset = _offsets.Last() + _recordLength;
                 }
+                using (var accessor = _mmf.CreateViewAccessor(offset, _recordLength, MemoryMappedFileAccess.Write))
+                {
+                    accessor.Write(0, iter.X);
+                    accessor.WriteArray(4, iter.Utilities, 0, _numUtilities);
+                }
+                // Recorded only after the write, so a write that throws leaves Count
+                // unchanged.
+                _offsets.Add(offset);
             }
 
             public void Dispose()
