@@ -19,7 +19,7 @@ namespace BRASATEC.Analysis.LegacyHb
 		private double[][] aadCovariances;
 		private double[] adZ;
 		private double[] adTemp;
-		private int ietah;
+		private int posteriordegreesoffreedom;
 		private double dCache;
 		private double[] adCache;
 
@@ -37,7 +37,7 @@ namespace BRASATEC.Analysis.LegacyHb
 			adTemp = new double[this.varcount];
 			// Posterior degrees of freedom: respondents plus variables plus the prior's, e.g.
 			// 300 + 10 + 5 = 315 draws per update.
-			ietah = this.respcount + this.varcount + priordegreesoffreedom;
+			posteriordegreesoffreedom = this.respcount + this.varcount + priordegreesoffreedom;
 
 			Covariances = MatrixExtensions.AllocateMatrix<double>(this.varcount);
 			for (int ivar = 0; ivar < this.varcount; ivar++)
@@ -104,10 +104,10 @@ namespace BRASATEC.Analysis.LegacyHb
 			aadCovariances = LinearAlgebra.Inverse(aadCovariances);
 			aadCovariances = LinearAlgebra.Cholesky(aadCovariances);
 
-			// The inverse covariance is a Wishart draw: the sum of ietah outer products of those
+			// The inverse covariance is a Wishart draw: the sum of posteriordegreesoffreedom outer products of those
 			// normal vectors.
 			InverseCovariances.InitializeZero();
-			for (int idegfree = 0; idegfree < ietah; idegfree++)
+			for (int idegfree = 0; idegfree < posteriordegreesoffreedom; idegfree++)
 			{
 				normals.DrawNormalVector(aadCovariances, ref adTemp);
 				for (int ivar1 = 0; ivar1 < varcount; ivar1++)
@@ -156,7 +156,7 @@ namespace BRASATEC.Analysis.LegacyHb
 			aadCovariances = LinearAlgebra.Cholesky(aadCovariances);
 
 			InverseCovariances.InitializeZero();
-			for (int idegfree = 0; idegfree < ietah; idegfree++)
+			for (int idegfree = 0; idegfree < posteriordegreesoffreedom; idegfree++)
 			{
 				normals.DrawNormalVector(aadCovariances, ref adTemp);
 				for (int ivar1 = 0; ivar1 < varcount; ivar1++)

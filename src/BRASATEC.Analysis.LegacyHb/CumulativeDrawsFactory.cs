@@ -93,27 +93,27 @@ namespace BRASATEC.Analysis.LegacyHb
 
             public void Get(int resp, int draw, ref double dRLH, ref double[] adBeta)
             {
-                long l1 = resp;
-                l1 <<= 32;
+                long respondentBits = resp;
+                respondentBits <<= 32;
                 // A negative draw would borrow from the respondent half and collide with another
                 // key.
-                long l2 = draw;
-                l2 += l1;
+                long key = draw;
+                key += respondentBits;
 
-                dRLH = this.dicRLH[l2];
-                this.dicBeta[l2].CopyTo(adBeta, 0);
+                dRLH = this.dicRLH[key];
+                this.dicBeta[key].CopyTo(adBeta, 0);
             }
 
             public void Set(int resp, int draw, double dRLH, double[] adBeta)
             {
-                long l1 = resp;
-                l1 <<= 32;
-                long l2 = draw;
-                l2 += l1;
+                long respondentBits = resp;
+                respondentBits <<= 32;
+                long key = draw;
+                key += respondentBits;
 
-                this.dicRLH[l2] = dRLH;
+                this.dicRLH[key] = dRLH;
                 // Cloned so that a caller reusing its buffer does not change stored draws.
-                this.dicBeta[l2] = (double[])adBeta.Clone();
+                this.dicBeta[key] = (double[])adBeta.Clone();
             }
 
             public void Dispose() { }

@@ -29,7 +29,7 @@ namespace BRASATEC.Analysis.LegacyHb
         /// <summary>
         /// Used as the dot's width and height, so it is a diameter and the minimum dot size.
         /// </summary>
-        public float DefaultPointRadius { get; set; }
+        public float DefaultPointDiameter { get; set; }
 
         [Serializable]
         class Iteration
@@ -125,7 +125,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
         public UtilityGraph()
         {
-            DefaultPointRadius = 2.25f;
+            DefaultPointDiameter = 2.25f;
         }
 
         ~UtilityGraph() { Dispose(); }
@@ -233,10 +233,10 @@ namespace BRASATEC.Analysis.LegacyHb
             }
 
             // The zero label on the Y axis.
-            SizeF fontSize = g.MeasureString("0", new Font("Arial", defFontSize));
+            SizeF zeroSize = g.MeasureString("0", new Font("Arial", defFontSize));
             // Drawn vertically, so the measured height sets the x offset and half the width
             // centres it.
-            g.DrawString("0", new Font("Arial", defFontSize), Brushes.Black, _rectGraphArea.Left - fontSize.Height - 3, ConvertYValue(0) - fontSize.Width / 2,
+            g.DrawString("0", new Font("Arial", defFontSize), Brushes.Black, _rectGraphArea.Left - zeroSize.Height - 3, ConvertYValue(0) - zeroSize.Width / 2,
                 new StringFormat(StringFormatFlags.DirectionVertical));
 
             // The vertical axis label, rotated.
@@ -262,7 +262,7 @@ namespace BRASATEC.Analysis.LegacyHb
             g.DrawLine(blackThick, _rectGraphArea.Left - 2, _rectGraphArea.Bottom, _rectGraphArea.Right + 1, _rectGraphArea.Bottom);
 
             // The scaled representation of X*Y points will be divided by this to get exact center of the point.
-            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / TotalIterations, 1), DefaultPointRadius);
+            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / TotalIterations, 1), DefaultPointDiameter);
             float fRectOffset = fSizeValue / 2;
 
             // Initial Drawing the graph itself. Needs to be clipped, because
