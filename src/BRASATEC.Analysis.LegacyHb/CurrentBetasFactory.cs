@@ -52,7 +52,7 @@ namespace BRASATEC.Analysis.LegacyHb
                 this.iRecordLength = (this.iNumCovariates * 8) + (this.iNumBetas * 8) + 8;
                 // Betas start after the log-likelihood and covariates, e.g. 2 covariates put them
                 // at 8 + 16 = 24.
-                iBetaArrayIdx = 8 + this.iNumCovariates * 8;
+                iBetaArrayIdx = ZArrayIdx + this.iNumCovariates * 8;
 
                 //Create an empty memory mapped file large enough for all records
                 mmf = MemoryMappedFile.CreateNew(Guid.NewGuid().ToString(), (long)this.iNumRespondents * this.iRecordLength, MemoryMappedFileAccess.ReadWrite);
