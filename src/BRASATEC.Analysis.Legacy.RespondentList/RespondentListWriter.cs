@@ -23,19 +23,19 @@ namespace BRASATEC.Analysis.Legacy.RespondentList {
         /// </summary>
         public void Add(T resp) {
             // Calculate Position
-            var l = resp.GetSerializedSize();
-            long offs = 0;
+            var length = resp.GetSerializedSize();
+            long offset = 0;
             if (this._respondentList.Count > 0) {
                 // Records are contiguous: sizes 10 then 20 give offsets 0 and 10, and the next
                 // starts at 30.
-                offs = this._respondentList.Offsets.Last() + this._respondentList.Lengths.Last();
+                offset = this._respondentList.Offsets.Last() + this._respondentList.Lengths.Last();
             }
 
             // Write record
             resp.Serialize(this._writer);
 
-            this._respondentList.Offsets.Add(offs);
-            this._respondentList.Lengths.Add(l);
+            this._respondentList.Offsets.Add(offset);
+            this._respondentList.Lengths.Add(length);
         }
 
         public void AddRange(params T[] resps) {
