@@ -89,21 +89,21 @@ namespace BRASATEC.Shared.SpecializedCollections
 
                 // A null result is treated as not cached, so the item is read from its own view of
                 // the file.
-                var respondent = _cache[idx];
+                var item = _cache[idx];
 
-                if (respondent == null)
+                if (item == null)
                 {
                     // Requires the writer to have been closed; otherwise there is no mapping yet.
                     using (var va = _mmf.CreateViewAccessor(Offsets[idx], Lengths[idx], MemoryMappedFileAccess.Read))
                     {
-                        respondent = new T();
+                        item = new T();
 
-                        respondent.Deserialize(va);
+                        item.Deserialize(va);
 
-                        _cache.Add(idx, respondent);
+                        _cache.Add(idx, item);
                     }
                 }
-                return respondent;
+                return item;
             }
         }
 

@@ -17,16 +17,16 @@ namespace BRASATEC.Shared.SpecializedCollections
         /// <summary>
         /// Creates or truncates the file; records are appended in order.
         /// </summary>
-        internal MemoryMappedListWriter(MemoryMappedList<T> respondentList, string fileName, Action finishedAction)
+        internal MemoryMappedListWriter(MemoryMappedList<T> parentList, string fileName, Action finishedAction)
         {
-            _parentList = respondentList;
+            _parentList = parentList;
             _writer = new BinaryWriter(File.Create(fileName));
             _finished = finishedAction;
         }
 
-        public void Add(T resp)
+        public void Add(T item)
         {
-            var respSize = resp.GetSerializedSize();
+            var itemSize = item.GetSerializedSize();
 
             var offset = 0L;
 
@@ -39,26 +39,26 @@ namespace BRASATEC.Shared.SpecializedCollections
 
             // The written byte count must equal GetSerializedSize, or later offsets point into the
             // wrong data.
-            resp.Serialize(_writer);
+            item.Serialize(_writer);
 
             _parentList.Offsets.Add(offset);
 
-            _parentList.Lengths.Add(respSize);
+            _parentList.Lengths.Add(itemSize);
         }
 
-        public void AddRange(params T[] resps)
+        public void AddRange(params T[] items)
         {
-            foreach (var resp in resps)
+            foreach (var item in items)
             {
-                Add(resp);
+                Add(item);
             }
         }
 
-        public void AddRange(IEnumerable<T> resps)
+        public void AddRange(IEnumerable<T> items)
         {
-            foreach (var resp in resps)
+            foreach (var item in items)
             {
-                Add(resp);
+                Add(item);
             }
         }
 
