@@ -87,9 +87,9 @@ namespace BRASATEC.Shared.ReportGrid.Core
             arrayFormula.ColumnCount);
         }
 
-        foreach (var frc in _frozenRowColumnCounts.Where(x => x.Key == tab))
+        foreach (var frozenCounts in _frozenRowColumnCounts.Where(x => x.Key == tab))
         {
-          var (rowCount, columnCount) = frc.Value;
+          var (rowCount, columnCount) = frozenCounts.Value;
           reportGrid.SetFrozenRowColumnCounts(rowCount, columnCount);
         }
       }
@@ -133,7 +133,7 @@ namespace BRASATEC.Shared.ReportGrid.Core
       _col = 0;
     }
 
-    public void SetPosition(int r, int c) => (_row, _col) = (r, c);
+    public void SetPosition(int row, int column) => (_row, _col) = (row, column);
 
     private int _row;
     private int _col;
