@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
 using BRASATEC.Diagnostics.Core;
@@ -30,7 +29,7 @@ namespace BRASATEC.Analysis.LegacyHb
         /// <summary>
         /// Used as the dot's width and height, so it is a diameter and the minimum dot size.
         /// </summary>
-        public float DefaultPointRadius { get; set; }
+        public float DefaultPointDiameter { get; set; }
 
         [Serializable]
         class Iteration
@@ -86,22 +85,19 @@ namespace BRASATEC.Analysis.LegacyHb
 
             public void Add(Iteration iter)
             {
-                using (MemoryStream ms = new MemoryStream())
+                long offset = 0;
+                if (_offsets.Count > 0)
                 {
-                    long offset = 0;
-                    if (_offsets.Count > 0)
-                    {
-                        offset = _offsets.Last() + _recordLength;
-                    }
-                    using (var accessor = _mmf.CreateViewAccessor(offset, _recordLength, MemoryMappedFileAccess.Write))
-                    {
-                        accessor.Write(0, iter.X);
-                        accessor.WriteArray(4, iter.Utilities, 0, _numUtilities);
-                    }
-                    // Recorded only after the write, so a write that throws leaves Count
-                    // unchanged.
-                    _offsets.Add(offset);
+                    offset = _offsets.Last() + _recordLength;
                 }
+                using (var accessor = _mmf.CreateViewAccessor(offset, _recordLength, MemoryMappedFileAccess.Write))
+                {
+                    accessor.Write(0, iter.X);
+                    accessor.WriteArray(4, iter.Utilities, 0, _numUtilities);
+                }
+                // Recorded only after the write, so a write that throws leaves Count
+                // unchanged.
+                _offsets.Add(offset);
             }
 
             public void Dispose()
@@ -129,7 +125,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
         public UtilityGraph()
         {
-            DefaultPointRadius = 2.25f;
+            DefaultPointDiameter = 2.25f;
         }
 
         ~UtilityGraph() { Dispose(); }
@@ -187,14 +183,14 @@ namespace BRASATEC.Analysis.LegacyHb
             // A new rectangle that is shifted inside, to accommodate labels.
             _rectGraphArea = new Rectangle(rectBackground.Left + 25, rectBackground.Top + 13, rectBackground.Width - 25, rectBackground.Height - 31);
 
-            _xRatio = (float)_rectGraphArea.Width / (float)TotalIterations;
+            _xRatio = (float)_rectGraphArea.Width / TotalIterations;
 
             Rectangle rectTitle = new Rectangle(rectBackground.Left, rectBackground.Top, rectBackground.Width, 16);
             Rectangle rectHorizontal = new Rectangle(_rectGraphArea.Left, _rectGraphArea.Bottom, _rectGraphArea.Width, 18);
             // 200 of 1000 over 369 pixels gives 74. A TotalIterations of 0 yields infinity or NaN,
             // which Convert.ToInt32 rejects.
             Rectangle rectHighlight = new Rectangle(_rectGraphArea.X, _rectGraphArea.Y,
-                Convert.ToInt32((double)ConvergencePoint / (double)TotalIterations * _rectGraphArea.Width), _rectGraphArea.Height);
+                Convert.ToInt32((double)ConvergencePoint / TotalIterations * _rectGraphArea.Width), _rectGraphArea.Height);
             Rectangle rectVertical = new Rectangle(rectBackground.X, _rectGraphArea.Y, _rectGraphArea.X - rectBackground.X, _rectGraphArea.Height);
 
             // Generate the graph we effectively just return at the end.
@@ -237,10 +233,10 @@ namespace BRASATEC.Analysis.LegacyHb
             }
 
             // The zero label on the Y axis.
-            SizeF fontSize = g.MeasureString("0", new Font("Arial", defFontSize));
+            SizeF zeroSize = g.MeasureString("0", new Font("Arial", defFontSize));
             // Drawn vertically, so the measured height sets the x offset and half the width
             // centres it.
-            g.DrawString("0", new Font("Arial", defFontSize), Brushes.Black, _rectGraphArea.Left - fontSize.Height - 3, ConvertYValue(0) - fontSize.Width / 2,
+            g.DrawString("0", new Font("Arial", defFontSize), Brushes.Black, _rectGraphArea.Left - zeroSize.Height - 3, ConvertYValue(0) - zeroSize.Width / 2,
                 new StringFormat(StringFormatFlags.DirectionVertical));
 
             // The vertical axis label, rotated.
@@ -266,7 +262,7 @@ namespace BRASATEC.Analysis.LegacyHb
             g.DrawLine(blackThick, _rectGraphArea.Left - 2, _rectGraphArea.Bottom, _rectGraphArea.Right + 1, _rectGraphArea.Bottom);
 
             // The scaled representation of X*Y points will be divided by this to get exact center of the point.
-            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / (float)TotalIterations, 1), DefaultPointRadius);
+            float fSizeValue = Math.Max(Math.Min((float)_rectGraphArea.Width / TotalIterations, 1), DefaultPointDiameter);
             float fRectOffset = fSizeValue / 2;
 
             // Initial Drawing the graph itself. Needs to be clipped, because
@@ -328,7 +324,7 @@ namespace BRASATEC.Analysis.LegacyHb
 
             int dif = Convert.ToInt32((f - _minY) * pixelsPerUnit);
 
-            return Convert.ToInt32(_rectGraphArea.Bottom - dif);
+            return _rectGraphArea.Bottom - dif;
         }
 
         public void Dispose()
