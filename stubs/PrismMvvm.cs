@@ -1,5 +1,5 @@
 // Stand-in for Prism's BindableBase (Prism.Mvvm) and DelegateCommand (Prism.Commands), which no
-// registry here serves: only the members the model explorer (031) calls, written from its callers.
+// registry here serves: only the members the model explorer calls, written from its callers.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 // Stand-in for TradeWright.UI.Forms.TabControlExtra, a styled tab control from a package that no
-// registry here serves. It is a plain TabControl that keeps the style settings 003 gives it; tabs
-// are drawn by the base control.
+// registry here serves. It is a plain TabControl that keeps the style settings the CBC project
+// wizard gives it; tabs are drawn by the base control.
 using System.Drawing;
 using System.Windows.Forms;
 
